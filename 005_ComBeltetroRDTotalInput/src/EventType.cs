@@ -1,0 +1,4 @@
+namespace Com.Beltetro.RD.TotalInput
+{
+	public enum EventType  { Received, SessionShutDown, Connected, Disconnected, Sent }
+}
