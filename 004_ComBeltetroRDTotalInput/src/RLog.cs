@@ -80,6 +80,20 @@ namespace Com.Beltetro.RD.TotalInput
 		/// <param name="ErrorCode">Event code for the event.</param>
 		public void WriteLog(string LogMessage, EventLogEntryType LogType, int ErrorCode)
 		{
+			// Failures are swallowed, as in the overload above.
+			try {
+				// The source is registered on first use, under the log it writes to.
+				if (!EventLog.SourceExists(this.LogApplication, this.Machine)) {
+					EventSourceCreationData SourceData = new EventSourceCreationData(this.LogApplication, this.Log);
+					SourceData.MachineName = this.Machine;
+					EventLog.CreateEventSource(SourceData);
+				}
+				ErrorLog.Log = this.Log;
+				ErrorLog.MachineName = this.Machine;
+				ErrorLog.Source = this.LogApplication;
+				ErrorLog.WriteEntry(LogMessage, LogType, ErrorCode);
+			} catch {
+			}
 		}
 
 	}

@@ -346,7 +346,7 @@ namespace Com.Beltetro.RD.TotalInput
 		{
 			try
 			{
-				if (SendString.Length >= SendPosition)
+				if (SendString.Length > SendPosition)
 				{
 					if (SendString.Length - SendPosition >= CurrentBufferSize)
 					{

@@ -12,10 +12,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
-using RLog;
-using TIKeyboard;
-
-using ClientGlobalDeclarations;
 
 namespace Com.Beltetro.RD.TotalInput
 {
@@ -50,7 +46,7 @@ namespace Com.Beltetro.RD.TotalInput
 		private int StreamLength = 0;
 		private Win32Window ProcessingWin32 = null;
 		private Win32Window TempWin = new Win32Window(new IntPtr(0));
-		private RLog.RLog ErrorLog = new RLog.RLog("Total Input Server");
+		private RLog ErrorLog = new RLog("Total Input Server");
 
 		public Intelect()
 		{
@@ -199,17 +195,17 @@ namespace Com.Beltetro.RD.TotalInput
 					if (reader.MoveToContent() == XmlNodeType.Element)
 					{
 						if (reader.Name.ToUpper() == Intelect.XML_ACTIVE_WINDOWS_LIST)
-							return XMLMessageType.ActiveApplicationList;
+							return XMLMessageType.xmlActiveWindowIndicatorMessage;
 						else if (reader.Name.ToUpper() == Intelect.XML_KEYBOARD)
-							return XMLMessageType.Keyboard;
+							return XMLMessageType.xmlKeyMessage;
 						else if (reader.Name.ToUpper() == Intelect.XML_MOUSE)
-							return XMLMessageType.Mouse;
+							return XMLMessageType.xmlMouseMessage;
 						else if (reader.Name.ToUpper() == Intelect.XML_THEMEITEM)
 							return XMLMessageType.ThemeItem;
 						else if (reader.Name.ToUpper() == Intelect.XML_THEMEREQUEST)
 							return XMLMessageType.ThemeRequest;
 						else if (reader.Name.ToUpper() == Intelect.XML_THEMEINITREQUEST)
-							return XMLMessageType.ThemeInitRequest;
+							return XMLMessageType.xmlThemeInitRequestMessage;
 						else
 							reader.Read();
 					}
@@ -221,7 +217,7 @@ namespace Com.Beltetro.RD.TotalInput
 			{
 				this.ErrorLog.WriteLog(ex.Message, System.Diagnostics.EventLogEntryType.Error);
 			}
-			return XMLMessageType.Unknown;
+			return XMLMessageType.xmlNoMessage;
 		}
 
 		private System.Collections.ArrayList CutXML(string XMLString)
@@ -237,11 +233,11 @@ namespace Com.Beltetro.RD.TotalInput
 
 				switch (GetXMLType(XMLString))
 				{
-					case XMLMessageType.Keyboard:
+					case XMLMessageType.xmlKeyMessage:
 						EndString = XML_KEYBOARD_END;
 						EndStringLen = XML_KEYBOARD_END.Length;
 						break;
-					case XMLMessageType.Mouse:
+					case XMLMessageType.xmlMouseMessage:
 						EndString = XML_MOUSE_END;
 						EndStringLen = XML_MOUSE_END.Length;
 						break;
@@ -253,7 +249,7 @@ namespace Com.Beltetro.RD.TotalInput
 						EndString = XML_THEMEREQUEST_END;
 						EndStringLen = XML_THEMEREQUEST_END.Length;
 						break;
-					case XMLMessageType.ThemeInitRequest:
+					case XMLMessageType.xmlThemeInitRequestMessage:
 						EndString = XML_THEMEINITREQUEST_END;
 						EndStringLen = XML_THEMEINITREQUEST_END.Length;
 						break;
@@ -307,7 +303,7 @@ namespace Com.Beltetro.RD.TotalInput
 						{
 							switch (PD.Type)
 							{
-								case XMLMessageType.ActiveApplicationList:
+								case XMLMessageType.xmlActiveWindowIndicatorMessage:
 									if (reader.Name.ToUpper() == Intelect.XML_TITLE)
 										FirstValue = reader.ReadElementString();
 									else if (reader.Name.ToUpper() == Intelect.XML_WHDL)
@@ -315,7 +311,7 @@ namespace Com.Beltetro.RD.TotalInput
 									else
 										reader.Read();
 									break;
-								case XMLMessageType.Keyboard:
+								case XMLMessageType.xmlKeyMessage:
 									if (reader.Name.ToUpper() == Intelect.XML_SHIFT)
 										PD.Add(Intelect.XML_SHIFT, Convert.ToBoolean(reader.ReadElementString()));
 									else if (reader.Name.ToUpper() == Intelect.XML_ALT)
@@ -327,7 +323,7 @@ namespace Com.Beltetro.RD.TotalInput
 									else
 										reader.Read();
 									break;
-								case XMLMessageType.Mouse:
+								case XMLMessageType.xmlMouseMessage:
 									if (reader.Name.ToUpper() == Intelect.XML_MOUSE_X)
 										PD.Add(Intelect.XML_MOUSE_X, Convert.ToInt32(reader.ReadElementString()));
 									else if (reader.Name.ToUpper() == Intelect.XML_MOUSE_Y)
@@ -353,7 +349,7 @@ namespace Com.Beltetro.RD.TotalInput
 									else
 										reader.Read();
 									break;
-								case XMLMessageType.ThemeInitRequest:
+								case XMLMessageType.xmlThemeInitRequestMessage:
 									reader.Read();
 									break;
 								default: //if not recognized
@@ -700,7 +696,7 @@ namespace Com.Beltetro.RD.TotalInput
 				case (int)ProtocolEnum.IP:
 					return ProtocolType.IP;
 				case (int)ProtocolEnum.IPX:
-					return ProtocolType.IPX;
+					return ProtocolType.Ipx;
 				case (int)ProtocolEnum.SPX:
 					return ProtocolType.Spx;
 				case (int)ProtocolEnum.SPX2:
@@ -718,7 +714,7 @@ namespace Com.Beltetro.RD.TotalInput
 		{
 			try
 			{
-				if (e.EventTp == EventType.MessageRecieved)
+				if (e.EventTp == EventType.Received)
 				{
 					System.Collections.ArrayList ParsedDataResult = LocalParser(e.StringReceived);
 
@@ -726,10 +722,10 @@ namespace Com.Beltetro.RD.TotalInput
 					{
 						switch (PD.Type)
 						{
-							case XMLMessageType.ActiveApplicationList:
+							case XMLMessageType.xmlActiveWindowIndicatorMessage:
 								TestSocketServer.SendMessage(GetWindowsBytesList());
 								break;
-							case XMLMessageType.Keyboard:
+							case XMLMessageType.xmlKeyMessage:
 								int Key = 0;
 								bool Shift = false;
 								bool Alt = false;
@@ -748,7 +744,7 @@ namespace Com.Beltetro.RD.TotalInput
 								}
 								SendVKey(Key, Shift, Alt, Control);
 								break;
-							case XMLMessageType.Mouse:
+							case XMLMessageType.xmlMouseMessage:
 								int X = 0;
 								int Y = 0;
 								bool LeftButton = false;
@@ -793,7 +789,7 @@ namespace Com.Beltetro.RD.TotalInput
 									TestSocketServer.SendMessage(TDBC.GetThemeItems(ThemeID));
 								}
 								break;
-							case XMLMessageType.ThemeInitRequest:
+							case XMLMessageType.xmlThemeInitRequestMessage:
 								TotalInputElite.TotalInDBClass TDBC2 = new TotalInputElite.TotalInDBClass();
 								TestSocketServer.SendMessage(TDBC2.GetThemeInitialize());
 								break;
@@ -862,20 +858,20 @@ namespace Com.Beltetro.RD.TotalInput
 
 							switch (KBD.FunKey)
 							{
-								case FunctionalKey.CapsLock:
+								case FunctionalKey.Caps_Lock:
 									CapsLock = !CapsLock;
 									SendVKey(20, false, false, false);
 									break;
 								case FunctionalKey.Control:
 									Control = true;
 									break;
-								case FunctionalKey.Alt:
+								case FunctionalKey.ALT:
 									Alt = true;
 									break;
 								case FunctionalKey.Shift:
 									Shift = true;
 									break;
-								case FunctionalKey.No:
+								case FunctionalKey.Normal:
 									SendVKey(Key, Shift, Alt, Control);
 									Shift = false;
 									Alt = false;

@@ -46,7 +46,7 @@ namespace Com.Beltetro.RD.TotalInput
 		private bool IsCapsChanged = false;
 
 		//		TotalInput Specific Helpers
-		private ParsedData LastCommand = new ParsedData(XMLMessageType.Parameters);
+		private ParsedData LastCommand = new ParsedData(ParsedDataTypes.XMLMessageType.Parameters);
 
 		/// <summary>
 		/// The layout is built once, here, and is never changed afterwards.

@@ -1,0 +1,38 @@
+using System;
+using System.IO;
+using Xunit;
+
+// Sockets, the registry and the working folder are shared by the whole process.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Com.Beltetro.RD.TotalInput.Tests
+{
+	/// <summary>
+	/// Gives each test a fresh folder of its own as the working folder, and the process a
+	/// registry of its own (Mono reads MONO_REGISTRY_PATH at its first registry access), so
+	/// tests never touch this machine's settings or theme file.
+	/// </summary>
+	public abstract class TestSandbox : IDisposable
+	{
+		static TestSandbox()
+		{
+			string Registry = Path.Combine(Path.GetTempPath(), "TotalInputTests", Guid.NewGuid().ToString(), "registry");
+			Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Registry);
+			Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + Path.Combine(Path.GetDirectoryName(Registry), "eventlog"));
+		}
+
+		private readonly string PreviousFolder = Directory.GetCurrentDirectory();
+		protected readonly string Folder = Path.Combine(Path.GetTempPath(), "TotalInputTests", Guid.NewGuid().ToString());
+
+		protected TestSandbox()
+		{
+			Directory.CreateDirectory(Folder);
+			Directory.SetCurrentDirectory(Folder);
+		}
+
+		public virtual void Dispose()
+		{
+			Directory.SetCurrentDirectory(PreviousFolder);
+		}
+	}
+}
