@@ -678,6 +678,103 @@ namespace Com.Beltetro.RD.TotalInput
 
             }
         }
+        /// <summary>
+        /// Decides what the caller does with a message. An outgoing request is replaced by its
+        /// wrapped XML, whose MESSAGETEXT bytes the caller sends, and answers Execute only while
+        /// connected and with something to send; otherwise NoAction, so no socket is touched. A
+        /// received theme answers ExecuteTheme, and received transaction markers open and close
+        /// TransactionStatusIN or answer the error that the caller shows.
+        /// </summary>
+        /// <param name="Data">Message to act on; an outgoing request is replaced by its XML</param>
+        /// <returns>What the caller should do</returns>
+        public ActionLocalResult.ActionType ActionResult(ref ParsedData Data)
+        {
+            try
+            {
+                ParsedData XMLData = null;
+                string TransactionID = "";
+                switch (Data.Type)
+                {
+                    case XMLMessageType.MouseMove:
+                    case XMLMessageType.HardKeyboard:
+                    case XMLMessageType.Parameters:
+                    case XMLMessageType.ItemClick:
+                    case XMLMessageType.ThemeChange:
+                        if (!ConnectionStatus || Data.Count==0)
+                        {
+                            return ActionLocalResult.ActionType.NoAction;
+                        }
+                        if (Data.Type==XMLMessageType.MouseMove)
+                        {
+                            XMLData = MouseXMLWraper(Data);
+                        }
+                        else if (Data.Type==XMLMessageType.ItemClick)
+                        {
+                            XMLData = ItemRequestXMLWraper(Data);
+                        }
+                        else if (Data.Type==XMLMessageType.ThemeChange)
+                        {
+                            XMLData = ThemeRequestXMLWraper(Data);
+                        }
+                        else
+                        {
+                            XMLData = KeyXMLWraper(Data);
+                        }
+                        if (XMLData==null || XMLData.Count==0)
+                        {
+                            return ActionLocalResult.ActionType.NoAction;
+                        }
+                        Data = XMLData;
+                        return ActionLocalResult.ActionType.Execute;
+                    case XMLMessageType.xmlTotalINDSMessage:
+                        return ActionLocalResult.ActionType.ExecuteTheme;
+                    case XMLMessageType.xmlStartTransactionMessage:
+                    case XMLMessageType.xmlEndTransactionMessage:
+                        for (int i=0;i<Data.Count;i++)
+                        {
+                            if (Data.GetItem(i).Name=="TRANSACTIONID")
+                            {
+                                TransactionID = Data.GetItem(i).ValueSTR;
+                            }
+                        }
+                        if (Data.Type==XMLMessageType.xmlStartTransactionMessage)
+                        {
+                            if (TransactionStatusIN.IsInTransaction)
+                            {
+                                return ActionLocalResult.ActionType.ErrorStartTransactionReceiving;
+                            }
+                            if (TransactionID=="")
+                            {
+                                return ActionLocalResult.ActionType.ErrorStartTransactionIDExist;
+                            }
+                            TransactionStatusIN.TransactionID = new Guid(TransactionID);
+                            TransactionStatusIN.IsInTransaction = true;
+                            return ActionLocalResult.ActionType.NoAction;
+                        }
+                        if (!TransactionStatusIN.IsInTransaction)
+                        {
+                            return ActionLocalResult.ActionType.ErrorEndTransactionReceiving;
+                        }
+                        if (TransactionID=="")
+                        {
+                            return ActionLocalResult.ActionType.ErrorStartTransactionIDExist;
+                        }
+                        // A wrong id still ends the open transaction, as the caller's message says.
+                        TransactionStatusIN.IsInTransaction = false;
+                        if (new Guid(TransactionID)!=TransactionStatusIN.TransactionID)
+                        {
+                            return ActionLocalResult.ActionType.ErrorEndTransactionBlock;
+                        }
+                        return ActionLocalResult.ActionType.NoAction;
+                    default:
+                        return ActionLocalResult.ActionType.NoAction;
+                }
+            }
+            catch
+            {
+                return ActionLocalResult.ActionType.NoAction;
+            }
+        }
         #endregion
         #region Sound methods
         /// <summary>

@@ -8,7 +8,6 @@ using System.Data;
 using System.IO;
 using System.Media;
 using System.Reflection;
-using ClientSocketPDA;
 using Com.Beltetro.RD.TotalInput;
 
 namespace Com.Beltetro.RD.TotalInput
@@ -239,7 +238,7 @@ namespace Com.Beltetro.RD.TotalInput
 				CustomMenuInfo[3].ItemID="";
 				CustomMenuInfo[3].StartX=180; 
 				CustomMenuInfo[3].EndX=239;
-				IntelectClass.Sound(SoundResource.LowBeep);
+				IntelectClass.Sound(SoundResource.Start);
 				ThemeRefresh.Enabled=true;
 				this.PanelMain.Focus();			
 			}
@@ -373,7 +372,7 @@ namespace Com.Beltetro.RD.TotalInput
 		private void ErrorHandler(Exception e)
 		{
 			pbLoading.Visible=false;
-			IntelectClass.Sound(SoundResource.ErrorSound);
+			IntelectClass.Sound(SoundResource.Error);
 			MessageBox.Show(e.Message, "Error message", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
 		}
 		
@@ -403,14 +402,14 @@ namespace Com.Beltetro.RD.TotalInput
 					// take effect.
 					IntelectClass.ReadIniFile();
 					this.MySocket = new SocketClientPDA(IntelectClass.ServerName, IntelectClass.ServerPort, IntelectClass.ServerProtocol); 
-					this.MySocket.OnReceivedEvent += new ClientSocketPDA.SocketClientPDA.ServerSReceivedEvent(OnReceive);
+					this.MySocket.OnReceivedEvent += new SocketClientPDA.ServerSReceivedEvent(OnReceive);
 					this.MySocket.StartClient();
 					IntelectClass.IsClientConnected=MySocket.IsClientConnected;
 					if (!this.MySocket.IsClientConnected)
 					{
 						// A failed connect keeps no socket, so the next tap starts again from
 						// scratch.
-						this.MySocket.OnReceivedEvent -= new ClientSocketPDA.SocketClientPDA.ServerSReceivedEvent(OnReceive);
+						this.MySocket.OnReceivedEvent -= new SocketClientPDA.ServerSReceivedEvent(OnReceive);
 						this.MySocket=null;
 						
 						Exception myException=new Exception("Server is Unreachable.\r\nPlease make sure that server application is running and check settings of the Server Name and Port Number in 'Options' section");
@@ -419,7 +418,7 @@ namespace Com.Beltetro.RD.TotalInput
 					}
 					else
 					{
-						IntelectClass.Sound(SoundResource.WaitThemeSetUp);
+						IntelectClass.Sound(SoundResource.Connect);
 						pbLoading.Visible=true;
 						ConnectDisConnect.Text="Disconnect";
 						ConnectDisConnect.Enabled=true;
@@ -454,8 +453,8 @@ namespace Com.Beltetro.RD.TotalInput
 		{
 			try
 			{
-				// Only DataCome events are handled; other event types are ignored.
-				if( e.EventTp == ClientSocketPDA.EventType.DataCome)
+				// Only Received events are handled; other event types are ignored.
+				if( e.EventTp == EventType.Received)
 				{
 					ParsedData ParserData=null;
 					IntelectClass.LocalParser(e.StringReceived,ref ParserData);
@@ -463,7 +462,7 @@ namespace Com.Beltetro.RD.TotalInput
 					string ParsedStr;
 					switch (ParserData.Type)
 					{
-						case ParsedDataTypes.XMLMessageType.Theme :
+						case ParsedDataTypes.XMLMessageType.xmlTotalINDSMessage :
 							switch (IntelectClass.ActionResult(ref ParserData))
 							{
 								case ActionLocalResult.ActionType.ExecuteTheme : 
@@ -504,7 +503,7 @@ namespace Com.Beltetro.RD.TotalInput
 									break ;							
 							}	
 							break ;
-						case ParsedDataTypes.XMLMessageType.StartTransaction :
+						case ParsedDataTypes.XMLMessageType.xmlStartTransactionMessage :
 							switch (IntelectClass.ActionResult(ref ParserData))
 							{
 								case ActionLocalResult.ActionType.ErrorStartTransactionReceiving :
@@ -515,7 +514,7 @@ namespace Com.Beltetro.RD.TotalInput
 									break ;
 							}
 							break ;
-						case ParsedDataTypes.XMLMessageType.EndTransaction :
+						case ParsedDataTypes.XMLMessageType.xmlEndTransactionMessage :
 							switch (IntelectClass.ActionResult(ref ParserData))
 							{
 								case ActionLocalResult.ActionType.ErrorEndTransactionReceiving :
@@ -754,7 +753,7 @@ namespace Com.Beltetro.RD.TotalInput
 			{
 				ButtonsStatus=ButtonPressed.Right;
 				RightButton.Image = (System.Drawing.Image)((System.Drawing.Bitmap)ResourceMan.GetObject("ButtonR_Over"));
-				IntelectClass.Sound(SoundResource.ButtonBeep);
+				IntelectClass.Sound(SoundResource.MouseButtonClick);
 			}
 			catch(Exception ex)
 			{
@@ -781,7 +780,7 @@ namespace Com.Beltetro.RD.TotalInput
 			{
 				ButtonsStatus=ButtonPressed.Left;
 				LeftButton.Image = (System.Drawing.Image)((System.Drawing.Bitmap)ResourceMan.GetObject("ButtonL_Over"));
-				IntelectClass.Sound(SoundResource.ButtonBeep);
+				IntelectClass.Sound(SoundResource.MouseButtonClick);
 			}
 			catch(Exception ex)
 			{
@@ -821,7 +820,7 @@ namespace Com.Beltetro.RD.TotalInput
 		{
 			try
 			{
-				IntelectClass.Sound(SoundResource.ButtonBeep);
+				IntelectClass.Sound(SoundResource.MouseButtonClick);
 				MouseInfo MouseInfoStruct = new MouseInfo();
 				// Scroll direction travels in AX with Scroll set: +1 up, -1 down.
 				MouseInfoStruct.AX=1;
@@ -879,7 +878,7 @@ namespace Com.Beltetro.RD.TotalInput
 		{
 			try
 			{
-				IntelectClass.Sound(SoundResource.ButtonBeep);
+				IntelectClass.Sound(SoundResource.MouseButtonClick);
 				MouseInfo MouseInfoStruct = new MouseInfo();
 				MouseInfoStruct.AX=-1;
 				MouseInfoStruct.AY=0;
@@ -926,7 +925,7 @@ namespace Com.Beltetro.RD.TotalInput
 				LastButtonPressed.XStart=e.X;
 				LastButtonPressed.YStart=e.Y;
 				this.Keyboard.Refresh();	
-				IntelectClass.Sound(SoundResource.KeyBoardBeep);
+				IntelectClass.Sound(SoundResource.KeyboardButton);
 			}
 			catch(Exception ex)
 			{
@@ -942,7 +941,7 @@ namespace Com.Beltetro.RD.TotalInput
 				// Setting Image repaints the keyboard. The KBDHigh/KBDLow base is swapped only
 				// when the caps state changed, or, for a character key, while CapsLock is on.
 				// Otherwise Refresh just redraws the masks for the Up state.
-				if (LastButtonPressed.FunKey!=FunctionalKey.None)
+				if (LastButtonPressed.FunKey!=FunctionalKey.Normal)
 				{
 					if (this.ZKeyboardObj.CapsChanged)
 					{
@@ -981,7 +980,7 @@ namespace Com.Beltetro.RD.TotalInput
 
 				// Only non-functional keys send ZKeyboardObj.Command; functional keys send nothing
 				// from here.
-				if (LastButtonPressed.FunKey==FunctionalKey.None)
+				if (LastButtonPressed.FunKey==FunctionalKey.Normal)
 				{
 					ParsedData ParserData = ZKeyboardObj.Command;
 					if (IntelectClass.ActionResult(ref ParserData)==ActionLocalResult.ActionType.Execute)
@@ -1111,7 +1110,7 @@ namespace Com.Beltetro.RD.TotalInput
 					{
 						if (IntelectClass.IsAnimation==true)
 						{
-							IntelectClass.SoundUP(SoundResource.MovingSound);
+							IntelectClass.SoundUP(SoundResource.MouseButton);
 							System.Windows.Forms.Application.DoEvents();
 							// Six steps of 6 px (i = 30,24,...,0) move each button 36 px, matching
 							// the 239 and 275 tops of the non-animated branch. The buttons slide
@@ -1150,7 +1149,7 @@ namespace Com.Beltetro.RD.TotalInput
 					{
 						if (IntelectClass.IsAnimation==true)
 						{
-							IntelectClass.SoundDown(SoundResource.MovingSound);
+							IntelectClass.SoundDown(SoundResource.MouseButton);
 							System.Windows.Forms.Application.DoEvents();
 							for (int i=0; i<=30; i=i+6)
 							{
@@ -1203,7 +1202,7 @@ namespace Com.Beltetro.RD.TotalInput
 					{
 						if (IntelectClass.IsAnimation==true)
 						{
-							IntelectClass.SoundDown(SoundResource.teena);
+							IntelectClass.SoundDown(SoundResource.Keyboard);
 							System.Windows.Forms.Application.DoEvents();
 							// Ten 10 px steps plus 2 make 102 px, the keyboard's height, matching
 							// the 269 and 167 tops of the non-animated branches.
@@ -1224,7 +1223,7 @@ namespace Com.Beltetro.RD.TotalInput
 					{
 						if (IntelectClass.IsAnimation==true)
 						{
-							IntelectClass.SoundUP(SoundResource.teena);
+							IntelectClass.SoundUP(SoundResource.Keyboard);
 							System.Windows.Forms.Application.DoEvents();
 							for (int i=100; i>0; i=i-10)
 							{
@@ -1454,7 +1453,7 @@ namespace Com.Beltetro.RD.TotalInput
 		{
 			try
 			{
-				IntelectClass.Sound(SoundResource.KeyBoardBeep);
+				IntelectClass.Sound(SoundResource.KeyboardButton);
 				// Disabling and re-enabling restarts the 3000 ms countdown from this tap.
 				this.TIMenutimer.Enabled=false;
 				this.TIMenutimer.Enabled=true;
@@ -1510,7 +1509,7 @@ namespace Com.Beltetro.RD.TotalInput
 					{
 						if (IntelectClass.IsAnimation==true)
 						{
-							IntelectClass.SoundDown(SoundResource.teena2);
+							IntelectClass.SoundDown(SoundResource.CustomMenu);
 							System.Windows.Forms.Application.DoEvents();
 							// Ten 3 px steps make 30 px, the strip's height. At -30 it is off
 							// screen above.
@@ -1531,7 +1530,7 @@ namespace Com.Beltetro.RD.TotalInput
 						
 						if (IntelectClass.IsAnimation==true)
 						{
-							IntelectClass.SoundUP(SoundResource.teena2);
+							IntelectClass.SoundUP(SoundResource.CustomMenu);
 							System.Windows.Forms.Application.DoEvents();
 							for (int i=0; i<30; i=i+3)
 							{
@@ -1578,7 +1577,7 @@ namespace Com.Beltetro.RD.TotalInput
 						{
 							if (IsSound==true && IntelectClass.IsAnimation==true)
 							{
-								IntelectClass.SoundDown(SoundResource.teena2);
+								IntelectClass.SoundDown(SoundResource.CustomMenu);
 								System.Windows.Forms.Application.DoEvents();
 							}
 							// A hide from the menu button locks the bar so TIMenutimer does not
@@ -1611,7 +1610,7 @@ namespace Com.Beltetro.RD.TotalInput
 						{
 							if (IsSound==true && IntelectClass.IsAnimation==true)
 							{
-								IntelectClass.SoundUP(SoundResource.teena2);
+								IntelectClass.SoundUP(SoundResource.CustomMenu);
 								System.Windows.Forms.Application.DoEvents();
 							}
 							if (IsSound==true)
@@ -1727,7 +1726,7 @@ namespace Com.Beltetro.RD.TotalInput
 		{
 			try
 			{
-				IntelectClass.Sound(SoundResource.ButtonBeep);
+				IntelectClass.Sound(SoundResource.MouseButtonClick);
 				for (int i=0; i<4; i++)
 				{
 					// Bounds are strict, so slot edges are dead: x=59 or x=60 hits no slot.
@@ -1755,7 +1754,7 @@ namespace Com.Beltetro.RD.TotalInput
 
 		private void TIMenu_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			IntelectClass.Sound(SoundResource.ButtonBeep);
+			IntelectClass.Sound(SoundResource.MouseButtonClick);
 			// Zones use strict bounds, so x = 70, 140, 175 and 210 fall between zones and do
 			// nothing. This first zone toggles visibility of every theme box.
 			if (e.X>0 && e.X<70)
@@ -1789,7 +1788,7 @@ namespace Com.Beltetro.RD.TotalInput
 			}
 			if (e.X>140 && e.X<175)
 			{
-				IntelectClass.Sound(SoundResource.ProgramStart);
+				IntelectClass.Sound(SoundResource.Options);
 				// Settings are reread after the dialog closes so changes apply from here on.
 				SetUpForm = new frmSetup(MySocket);
 				SetUpForm.ShowDialog();
@@ -1798,7 +1797,7 @@ namespace Com.Beltetro.RD.TotalInput
 			}
 			if (e.X>175 && e.X<210)
 			{
-				IntelectClass.Sound(SoundResource.AboutSound);
+				IntelectClass.Sound(SoundResource.About);
 				AboutClass About = new AboutClass();
 				About.ShowDialog();
 				this.PanelMain.Focus();
