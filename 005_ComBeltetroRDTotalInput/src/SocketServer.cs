@@ -111,9 +111,12 @@ namespace Com.Beltetro.RD.TotalInput
 		{
 			try
 			{
-				ServerSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, CurrentProtocolType);
-				ServerSocket.Bind(EndPointInfo);
-				ServerSocket.Listen(8);
+				// The field takes the socket only once it listens, so a start that fails, such as
+				// the one an accept ended by StopServer makes, leaves the listening socket in place.
+				Socket NewSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, CurrentProtocolType);
+				NewSocket.Bind(EndPointInfo);
+				NewSocket.Listen(8);
+				ServerSocket = NewSocket;
 				Listener();
 			}
 			catch

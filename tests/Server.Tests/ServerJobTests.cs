@@ -94,18 +94,16 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 		}
 
 		[Fact]
-		public void A_new_connection_is_served_after_the_first_closes()
+		public void A_new_connection_is_served_after_the_last_closes()
 		{
-			using (ProtocolPeer PDA = new ProtocolPeer(Port))
+			for (int Connection = 0; Connection < 3; Connection++)
 			{
-				PDA.Send(XML + "<THEMEINITREQUEST />");
-				PDA.Receive();
-			}
-			Thread.Sleep(300);
-			using (ProtocolPeer PDA = new ProtocolPeer(Port))
-			{
-				PDA.Send(XML + "<THEMEINITREQUEST />");
-				Assert.Contains("Office", PDA.Receive());
+				using (ProtocolPeer PDA = new ProtocolPeer(Port))
+				{
+					PDA.Send(XML + "<THEMEINITREQUEST />");
+					Assert.Contains("Office", PDA.Receive());
+				}
+				Thread.Sleep(300);
 			}
 		}
 	}

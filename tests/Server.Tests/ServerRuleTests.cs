@@ -71,6 +71,7 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 				Session.Start();
 				Session.SendMessage(Encoding.UTF8.GetBytes(new string('a', 1024)));
 				Assert.Equal(1024, PDA.Receive().Length);
+				System.Threading.Thread.Sleep(100);
 				Session.SendMessage(Encoding.UTF8.GetBytes("next"));
 				Assert.Equal("next", PDA.Receive());
 			}
