@@ -663,7 +663,7 @@ namespace Com.Beltetro.RD.TotalInput
 				KeyInfo KeysAction = new KeyInfo();
 				KeysAction.Alt=ex.Alt;
 				KeysAction.Char=ex.KeyData.ToString();
-				KeysAction.CharInt=ex.KeyValue;
+				KeysAction.CharInt=(int)ex.KeyCode; // Mono's KeyValue also carries the modifier bits
 				KeysAction.Control=ex.Control;
 				KeysAction.KeyCode=ex.KeyCode.ToString();
 				KeysAction.Shift=ex.Shift;

@@ -12,7 +12,11 @@ namespace Com.Beltetro.RD.TotalInput
 		[STAThread]
 		public static void Main()
 		{
-			Application.Run(new MainForm());
+			MainForm Form = new MainForm();
+			// The Pocket PC shows the form over its whole working area, 240 x 269 below the title
+			// bar, where the keyboard (top 167, 102 high) and the buttons (top 239, 30 high) end.
+			Form.ClientSize = new System.Drawing.Size(240, 269);
+			Application.Run(Form);
 		}
 	}
 }
