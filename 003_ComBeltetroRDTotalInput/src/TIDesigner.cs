@@ -1582,15 +1582,15 @@ namespace Com.Beltetro.RD.TotalInput
 			try
 			{
 				// The handler is detached while rebinding because setting DataSource changes the
-				// selection; BuildTheme is then called explicitly by the callers that need it.
+				// selection; the first theme is then selected with it attached, so the area shows that theme.
 				cbItemType.SelectedIndexChanged -= new System.EventHandler(this.cbItemType_SelectedIndexChanged);
 				cbItemType.DataSource = DBWriteClass.GetItemTypes();
 				cbItemType.DisplayMember = ROW_ITEMTYPENAME;
 				cbItemType.ValueMember = ROW_ITEMTYPE;
-				cbItemType.SelectionStart = 0;
 				cbItemType.SelectedIndexChanged += new System.EventHandler(this.cbItemType_SelectedIndexChanged);
 				if(cbItemType.Items.Count>0)
 				{
+					cbItemType.SelectedIndex = 0;
 					this.btnEditTheme.Enabled = true;
 					this.btnDeleteTheme.Enabled = true;
 				}
