@@ -296,6 +296,9 @@ namespace Com.Beltetro.RD.TotalInput
             }
         }
 
+        // The first chunk is sent from the caller's thread and the rest from the receive thread
+        // on RECEIVEOK, so a fast RECEIVEOK must wait until SendPosition has moved on.
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         private void SocketSend()
         {
             try

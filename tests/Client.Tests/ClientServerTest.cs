@@ -1,0 +1,105 @@
+extern alias client;
+extern alias server;
+using System;
+using System.Drawing;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using Com.Beltetro.RD.TotalInputElite;
+using ClientX250Intelect = client::Com.Beltetro.RD.TotalInput.ClientX250Intelect;
+using SocketClientPDA = client::Com.Beltetro.RD.TotalInput.SocketClientPDA;
+using Intelect = server::Com.Beltetro.RD.TotalInput.Intelect;
+using TotalInputServer = server::Com.Beltetro.RD.TotalInput.TotalInputServer;
+
+namespace Com.Beltetro.RD.TotalInput.Tests
+{
+	/// <summary>
+	/// The real server on a free loopback port, with what its desktop stand-in prints gathered in
+	/// Output, a theme file of two active themes and an active wallpaper, and the client's settings
+	/// file pointing at it. The client's forms load ResourceLib.dll and TotalInDB.xsd from the
+	/// working folder, so both are copied there.
+	/// </summary>
+	public abstract class ClientServerTest : TestSandbox
+	{
+		protected StringWriter Output = new StringWriter();
+		private TextWriter PreviousOutput = Console.Out;
+		protected int Port;
+		protected Guid Office, Browser, CtrlC;
+
+		protected ClientServerTest()
+		{
+			foreach (string Name in new string[] { "ResourceLib.dll", "TotalInDB.xsd" })
+				File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Name), Path.Combine(Folder, Name));
+		}
+
+		protected void StartServer()
+		{
+			TotalInDBClass DB = new TotalInDBClass();
+			Guid VirtualKey = new Guid(TotalInDBReadClass.FUNCTIONTYPE_VIRTUALKEY);
+			Office = DB.InserItemType("Office Tools");
+			Browser = DB.InserItemType("Browser");
+			DB.ItemTypeActiveStateUpdate(Office, true);
+			DB.ItemTypeActiveStateUpdate(Browser, true);
+			CtrlC = DB.InsertItem("Copy", new Bitmap(40, 40), Office, VirtualKey, "Ctrl(17)+C(67)", true, 1, 20, 60, 40, 40);
+			DB.InsertItem("Enter", null, Office, VirtualKey, "Enter(13)", true, 2, 100, 60, 40, 40);
+			DB.SkinActiveStateUpdate(DB.InserSkin("Green", new Bitmap(240, 272)), true);
+
+			TcpListener Free = new TcpListener(IPAddress.Loopback, 0);
+			Free.Start();
+			Port = ((IPEndPoint)Free.LocalEndpoint).Port;
+			Free.Stop();
+			Intelect Settings = new Intelect();
+			Settings.ComputerName = "127.0.0.1";
+			Settings.PortNumber = Port;
+			Console.SetOut(TextWriter.Synchronized(Output));
+			new TotalInputServer(new Intelect()).Start();
+
+			ClientX250Intelect ClientSettings = new ClientX250Intelect();
+			ClientSettings.ServerName = "127.0.0.1";
+			ClientSettings.ServerPort = Port;
+			ClientSettings.WriteIni();
+		}
+
+		/// <summary>
+		/// A connected socket client, made as MainForm's Connect makes it from the settings file.
+		/// </summary>
+		protected SocketClientPDA Connect(ClientX250Intelect Client)
+		{
+			Client.ReadIniFile();
+			SocketClientPDA Socket = new SocketClientPDA(Client.ServerName, Client.ServerPort, Client.ServerProtocol);
+			Socket.StartClient();
+			Client.IsClientConnected = Socket.IsClientConnected;
+			return Socket;
+		}
+
+		protected static bool WaitFor(Func<bool> Condition)
+		{
+			for (int i = 0; i < 250 && !Condition(); i++)
+				Thread.Sleep(20);
+			return Condition();
+		}
+
+		protected bool Printed(params string[] Lines)
+		{
+			return WaitFor(() => Output.ToString().Contains(string.Join(Environment.NewLine, Lines)));
+		}
+
+		protected static object Call(object Target, string Method, params object[] Arguments)
+		{
+			return Target.GetType().GetMethod(Method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(Target, Arguments);
+		}
+
+		protected static object Field(object Target, string Name)
+		{
+			return Target.GetType().GetField(Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(Target);
+		}
+
+		public override void Dispose()
+		{
+			Console.SetOut(PreviousOutput);
+			base.Dispose();
+		}
+	}
+}
