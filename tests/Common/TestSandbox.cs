@@ -10,7 +10,9 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 	/// <summary>
 	/// Gives each test a fresh folder of its own as the working folder, and the process a
 	/// registry of its own (Mono reads MONO_REGISTRY_PATH at its first registry access), so
-	/// tests never touch this machine's settings or theme file.
+	/// tests never touch this machine's settings or theme file. Derived classes reach the
+	/// registry and the theme file only from their constructors and tests, never from field
+	/// initializers, which run before this class is set up.
 	/// </summary>
 	public abstract class TestSandbox : IDisposable
 	{

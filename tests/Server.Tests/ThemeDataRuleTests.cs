@@ -10,8 +10,13 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 	/// </summary>
 	public class ThemeDataRuleTests : TestSandbox
 	{
-		private TotalInDBClass DB = new TotalInDBClass();
+		private TotalInDBClass DB;
 		private static readonly Guid TEMPLATE = new Guid(TotalInDBClass.FUNCTIONTYPE_TEMPLATE);
+
+		public ThemeDataRuleTests()
+		{
+			DB = new TotalInDBClass();
+		}
 
 		private bool IsActive(Guid Theme)
 		{
