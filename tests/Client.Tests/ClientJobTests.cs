@@ -99,6 +99,8 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 			Call(Form, "ConnectDisConnect_Click", null, EventArgs.Empty);
 			Assert.Empty(Boxes());
 			Form.PanelMain.Image = null;
+			// The server serves one PDA at a time: it listens anew once it has seen the session end.
+			System.Threading.Thread.Sleep(500);
 			Call(Form, "ConnectDisConnect_Click", null, EventArgs.Empty);
 			Assert.True(WaitFor(() => Form.PanelMain.Image != null));
 		}
