@@ -6,45 +6,17 @@ namespace Com.Beltetro.RD.TotalInput
 	/// <summary>
 	/// Asks for the program that the server starts when the item is pressed.
 	/// </summary>
-	public class ItemShortcut : System.Windows.Forms.Form
+	public class ItemShortcut : ItemFunctionDialog
 	{
 		public System.Windows.Forms.TextBox edShortcut;
-		private System.Windows.Forms.Label label1;
-		private System.Windows.Forms.Button btnOK;
 
-		public ItemShortcut()
+		public ItemShortcut() : this(new System.Windows.Forms.TextBox())
 		{
-			InitializeComponent();
 		}
 
-		private void InitializeComponent()
+		private ItemShortcut(System.Windows.Forms.TextBox Field) : base("Shortcut", "Program", Field)
 		{
-			this.label1 = new System.Windows.Forms.Label();
-			this.edShortcut = new System.Windows.Forms.TextBox();
-			this.btnOK = new System.Windows.Forms.Button();
-			this.label1.Location = new System.Drawing.Point(8, 12);
-			this.label1.Size = new System.Drawing.Size(80, 16);
-			this.label1.Text = "Program";
-			this.edShortcut.Location = new System.Drawing.Point(96, 8);
-			this.edShortcut.Size = new System.Drawing.Size(200, 20);
-			this.btnOK.Location = new System.Drawing.Point(220, 40);
-			this.btnOK.Text = "OK";
-			this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
-			this.AcceptButton = this.btnOK;
-			this.ClientSize = new System.Drawing.Size(304, 72);
-			this.Controls.Add(this.label1);
-			this.Controls.Add(this.edShortcut);
-			this.Controls.Add(this.btnOK);
-			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-			this.MaximizeBox = false;
-			this.MinimizeBox = false;
-			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
-			this.Text = "Shortcut";
-		}
-
-		private void btnOK_Click(object sender, System.EventArgs e)
-		{
-			this.Close();
+			edShortcut = Field;
 		}
 	}
 }

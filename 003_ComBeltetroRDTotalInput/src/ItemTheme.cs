@@ -6,46 +6,18 @@ namespace Com.Beltetro.RD.TotalInput
 	/// <summary>
 	/// Asks for the theme an item switches to; TIDesigner fills cbItemTheme with the themes.
 	/// </summary>
-	public class ItemTheme : System.Windows.Forms.Form
+	public class ItemTheme : ItemFunctionDialog
 	{
 		public System.Windows.Forms.ComboBox cbItemTheme;
-		private System.Windows.Forms.Label label1;
-		private System.Windows.Forms.Button btnOK;
 
-		public ItemTheme()
+		public ItemTheme() : this(new System.Windows.Forms.ComboBox())
 		{
-			InitializeComponent();
 		}
 
-		private void InitializeComponent()
+		private ItemTheme(System.Windows.Forms.ComboBox Field) : base("Theme", "Theme", Field)
 		{
-			this.label1 = new System.Windows.Forms.Label();
-			this.cbItemTheme = new System.Windows.Forms.ComboBox();
-			this.btnOK = new System.Windows.Forms.Button();
-			this.label1.Location = new System.Drawing.Point(8, 12);
-			this.label1.Size = new System.Drawing.Size(80, 16);
-			this.label1.Text = "Theme";
-			this.cbItemTheme.Location = new System.Drawing.Point(96, 8);
-			this.cbItemTheme.Size = new System.Drawing.Size(200, 20);
-			this.cbItemTheme.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-			this.btnOK.Location = new System.Drawing.Point(220, 40);
-			this.btnOK.Text = "OK";
-			this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
-			this.AcceptButton = this.btnOK;
-			this.ClientSize = new System.Drawing.Size(304, 72);
-			this.Controls.Add(this.label1);
-			this.Controls.Add(this.cbItemTheme);
-			this.Controls.Add(this.btnOK);
-			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-			this.MaximizeBox = false;
-			this.MinimizeBox = false;
-			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
-			this.Text = "Theme";
-		}
-
-		private void btnOK_Click(object sender, System.EventArgs e)
-		{
-			this.Close();
+			cbItemTheme = Field;
+			cbItemTheme.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
 		}
 	}
 }
