@@ -3,8 +3,6 @@ extern alias server;
 using System;
 using System.Drawing;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using Com.Beltetro.RD.TotalInputElite;
@@ -23,8 +21,6 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 	/// </summary>
 	public abstract class ClientServerTest : TestSandbox
 	{
-		protected StringWriter Output = new StringWriter();
-		private TextWriter PreviousOutput = Console.Out;
 		protected int Port;
 		protected Guid Office, Browser, CtrlC;
 
@@ -46,14 +42,11 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 			DB.InsertItem("Enter", null, Office, VirtualKey, "Enter(13)", true, 2, 100, 60, 40, 40);
 			DB.SkinActiveStateUpdate(DB.InserSkin("Green", new Bitmap(240, 272)), true);
 
-			TcpListener Free = new TcpListener(IPAddress.Loopback, 0);
-			Free.Start();
-			Port = ((IPEndPoint)Free.LocalEndpoint).Port;
-			Free.Stop();
+			Port = FreePort();
 			Intelect Settings = new Intelect();
 			Settings.ComputerName = "127.0.0.1";
 			Settings.PortNumber = Port;
-			Console.SetOut(TextWriter.Synchronized(Output));
+			CaptureOutput();
 			new TotalInputServer(new Intelect()).Start();
 
 			ClientX250Intelect ClientSettings = new ClientX250Intelect();
@@ -94,12 +87,6 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 		protected static object Field(object Target, string Name)
 		{
 			return Target.GetType().GetField(Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(Target);
-		}
-
-		public override void Dispose()
-		{
-			Console.SetOut(PreviousOutput);
-			base.Dispose();
 		}
 	}
 }

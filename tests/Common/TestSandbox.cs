@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using Xunit;
 
 // Sockets, the registry and the working folder are shared by the whole process.
@@ -8,7 +10,8 @@ using Xunit;
 namespace Com.Beltetro.RD.TotalInput.Tests
 {
 	/// <summary>
-	/// Gives each test a fresh folder of its own as the working folder, and the process a
+	/// Gives each test a fresh folder of its own as the working folder, what the process prints
+	/// while the test captures it, and the process a
 	/// registry of its own (Mono reads MONO_REGISTRY_PATH at its first registry access), so
 	/// tests never touch this machine's settings or theme file. Derived classes reach the
 	/// registry and the theme file only from their constructors and tests, never from field
@@ -25,6 +28,8 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 
 		private readonly string PreviousFolder = Directory.GetCurrentDirectory();
 		protected readonly string Folder = Path.Combine(Path.GetTempPath(), "TotalInputTests", Guid.NewGuid().ToString());
+		private readonly TextWriter PreviousOutput = Console.Out;
+		protected readonly StringWriter Output = new StringWriter();
 
 		protected TestSandbox()
 		{
@@ -32,8 +37,23 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 			Directory.SetCurrentDirectory(Folder);
 		}
 
+		protected void CaptureOutput()
+		{
+			Console.SetOut(TextWriter.Synchronized(Output));
+		}
+
+		protected static int FreePort()
+		{
+			TcpListener Free = new TcpListener(IPAddress.Loopback, 0);
+			Free.Start();
+			int Port = ((IPEndPoint)Free.LocalEndpoint).Port;
+			Free.Stop();
+			return Port;
+		}
+
 		public virtual void Dispose()
 		{
+			Console.SetOut(PreviousOutput);
 			Directory.SetCurrentDirectory(PreviousFolder);
 		}
 	}

@@ -74,37 +74,21 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 	/// </summary>
 	public abstract class ServerTest : TestSandbox
 	{
-		protected StringWriter Output = new StringWriter();
-		private TextWriter PreviousOutput = Console.Out;
 		protected int Port;
 
 		protected void StartServer()
 		{
-			TcpListener Free = new TcpListener(IPAddress.Loopback, 0);
-			Free.Start();
-			Port = ((IPEndPoint)Free.LocalEndpoint).Port;
-			Free.Stop();
+			Port = FreePort();
 			Intelect Settings = new Intelect();
 			Settings.ComputerName = "127.0.0.1";
 			Settings.PortNumber = Port;
-			Console.SetOut(TextWriter.Synchronized(Output));
+			CaptureOutput();
 			new TotalInputServer(new Intelect()).Start();
 		}
 
 		protected string[] Lines()
 		{
 			return Output.ToString().Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
-		}
-
-		protected static Guid Function(string FunctionType)
-		{
-			return new Guid(FunctionType);
-		}
-
-		public override void Dispose()
-		{
-			Console.SetOut(PreviousOutput);
-			base.Dispose();
 		}
 	}
 }

@@ -20,9 +20,9 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 			Games = DB.InserItemType("Games");
 			DB.InserItemType("Hidden");
 			DB.ItemTypeActiveStateUpdate(Office, true);
-			ShiftA = DB.InsertItem("Shift A", null, Office, Function(TotalInDBClass.FUNCTIONTYPE_VIRTUALKEY), "(16)+(65)", true, 0, 0, 0, 40, 40);
-			ToGames = DB.InsertItem("To games", null, Office, Function(TotalInDBClass.FUNCTIONTYPE_TEMPLATE), Games.ToString(), true, 1, 40, 0, 40, 40);
-			DB.InsertItem("Solitaire", null, Games, Function(TotalInDBClass.FUNCTIONTYPE_EXECUTE), "true", true, 0, 0, 0, 40, 40);
+			ShiftA = DB.InsertItem("Shift A", null, Office, new Guid(TotalInDBClass.FUNCTIONTYPE_VIRTUALKEY), "(16)+(65)", true, 0, 0, 0, 40, 40);
+			ToGames = DB.InsertItem("To games", null, Office, new Guid(TotalInDBClass.FUNCTIONTYPE_TEMPLATE), Games.ToString(), true, 1, 40, 0, 40, 40);
+			DB.InsertItem("Solitaire", null, Games, new Guid(TotalInDBClass.FUNCTIONTYPE_EXECUTE), "true", true, 0, 0, 0, 40, 40);
 			DB.InserSkin("Old", new Bitmap(2, 2));
 			DB.SkinActiveStateUpdate(DB.InserSkin("Blue", new Bitmap(4, 4)), true);
 			StartServer();

@@ -51,7 +51,7 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 		{
 			TotalInDBClass DB = new TotalInDBClass();
 			Guid Item = DB.InsertItem("Keys", null, DB.InserItemType("Theme"), new Guid(TotalInDBClass.FUNCTIONTYPE_VIRTUALKEY), Function, true, 0);
-			Console.SetOut(Output);
+			CaptureOutput();
 			SocketServer Server = new SocketServer();
 			new Intelect().OnReceive(new ReceivedEventArgs(EventType.Received, XML + "<THEMEITEM>\r\n  <ITEMID>" + Item + "</ITEMID>\r\n</THEMEITEM>"), ref Server);
 			Assert.Equal(Presses.Split('|').Select(P => "KeybdEvent(" + P.Replace(" ", ", ") + ")"), Lines());
