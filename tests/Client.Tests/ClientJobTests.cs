@@ -17,6 +17,7 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 	public class ClientJobTests : ClientServerTest
 	{
 		private MainForm Form;
+		private Timer ErrorWatch = new Timer();
 
 		private void ConnectForm()
 		{
@@ -38,6 +39,26 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 			Call(Form, "CustomMenu_MouseUp", null, new MouseEventArgs(MouseButtons.Left, 1, (int)Field(Slot, "StartX") + 30, 10, 0));
 			Assert.True(WaitFor(() => Form.GlobalXML != ""));
 			Call(Form, "ThemeRefresh_Tick", null, EventArgs.Empty);
+		}
+
+		/// <summary>
+		/// The title of every other window that the form shows from here on, such as its error
+		/// message, each closed at once so the test goes on.
+		/// </summary>
+		private System.Collections.Generic.List<string> WatchErrors()
+		{
+			System.Collections.Generic.List<string> Shown = new System.Collections.Generic.List<string>();
+			ErrorWatch.Interval = 50;
+			ErrorWatch.Tick += delegate
+			{
+				foreach (Form Open in Application.OpenForms.Cast<Form>().Where(Open => Open != Form && Open.Visible).ToArray())
+				{
+					Shown.Add(Open.Text);
+					Open.Close();
+				}
+			};
+			ErrorWatch.Start();
+			return Shown;
 		}
 
 		private void Mouse(string Handler, MouseButtons Button, int X, int Y)
@@ -145,25 +166,25 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 		[Fact]
 		public void On_screen_keys_with_Shift_Ctrl_and_Alt_are_pressed_on_the_server()
 		{
-			StartServer();
-			ClientX250Intelect Client = new ClientX250Intelect();
-			SocketClientPDA Socket = Connect(Client);
-			ZKeyboard Keyboard = new ZKeyboard();
-			// Shift, a, then CTRL, ALT, F4, tapped where the layout puts them.
-			foreach (int[] Tap in new int[][] { new int[] { 10, 75 }, new int[] { 35, 60 }, new int[] { 20, 92 }, new int[] { 70, 92 }, new int[] { 75, 8 } })
+			ConnectForm();
+			Form.Show();
+			System.Collections.Generic.List<string> Errors = WatchErrors();
+			// Shift, z, then CTRL, ALT, F4, then the space bar, tapped on the keyboard picture.
+			foreach (int[] Tap in new int[][] { new int[] { 10, 76 }, new int[] { 30, 76 }, new int[] { 10, 93 }, new int[] { 70, 93 }, new int[] { 75, 8 }, new int[] { 120, 93 } })
 			{
-				KBDMatrix Key = Keyboard.FindKey(Tap[0], Tap[1]);
-				ParsedData Data = Keyboard.Command;
-				if (Key.FunKey == FunctionalKey.Normal && Client.ActionResult(ref Data) == ActionLocalResult.ActionType.Execute)
-					Socket.SendMessage(Data.GetItem(0).ValueBYTEA);
-				Assert.True(WaitFor(() => !Socket.IsSending));
+				Mouse("Keyboard_MouseDown", MouseButtons.Left, Tap[0], Tap[1]);
+				Mouse("Keyboard_MouseUp", MouseButtons.Left, Tap[0], Tap[1]);
+				Assert.True(WaitFor(() => !((SocketClientPDA)Field(Form, "MySocket")).IsSending));
 			}
-			Assert.True(Printed("KeybdEvent(160, 1)", "KeybdEvent(65, 1)", "KeybdEvent(160, 3)", "KeybdEvent(65, 3)",
-				"KeybdEvent(162, 1)", "KeybdEvent(164, 1)", "KeybdEvent(115, 1)", "KeybdEvent(162, 3)", "KeybdEvent(164, 3)", "KeybdEvent(115, 3)"));
+			Assert.True(Printed("KeybdEvent(160, 1)", "KeybdEvent(90, 1)", "KeybdEvent(160, 3)", "KeybdEvent(90, 3)",
+				"KeybdEvent(162, 1)", "KeybdEvent(164, 1)", "KeybdEvent(115, 1)", "KeybdEvent(162, 3)", "KeybdEvent(164, 3)", "KeybdEvent(115, 3)",
+				"KeybdEvent(32, 1)", "KeybdEvent(32, 3)"));
+			Assert.Empty(Errors);
 		}
 
 		public override void Dispose()
 		{
+			ErrorWatch.Dispose();
 			if (Form != null)
 				Form.Dispose();
 			base.Dispose();

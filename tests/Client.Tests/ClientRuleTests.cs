@@ -1,5 +1,8 @@
 extern alias client;
 using System;
+using System.IO;
+using System.Reflection;
+using System.Resources;
 using System.Text;
 using Xunit;
 using ClientX250Intelect = client::Com.Beltetro.RD.TotalInput.ClientX250Intelect;
@@ -10,7 +13,7 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 {
 	/// <summary>
 	/// ActionResult's rules for what MainForm sends and for received transactions, and
-	/// ZKeyboard's modifier rules.
+	/// ZKeyboard's modifier rules and the pictures of its keys.
 	/// </summary>
 	public class ClientRuleTests
 	{
@@ -99,6 +102,21 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 			Tap(Keyboard, 10, 55);
 			Assert.False(Tap(Keyboard, 35, 60).Shift);
 			Assert.Equal("", Keyboard.ResourceSufixSTR);
+		}
+
+		[Fact]
+		public void Every_key_of_the_layout_has_the_pictures_MainForm_draws_it_with()
+		{
+			ZKeyboard Keyboard = new ZKeyboard();
+			ResourceManager Pictures = new ResourceManager("ResourceLib.NetKeyboard", Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ResourceLib.dll")));
+			for (int Y = 0; Y < 102; Y += 17)
+				for (int X = 0; X < 240; X++)
+				{
+					KBDMatrix Key = Keyboard.FindKey(X, Y);
+					Assert.NotNull(Pictures.GetObject(Key.RegLater));
+					if (Key.HasCapitalLetter)
+						Assert.NotNull(Pictures.GetObject(Key.RegLater + "H"));
+				}
 		}
 	}
 }
