@@ -633,6 +633,7 @@ namespace Com.Beltetro.RD.TotalInput
 				if (e.Button==System.Windows.Forms.MouseButtons.Left  && CurrentMouseStatus.LastX==0 && CurrentMouseStatus.LastY==0)
 				{
 					GlobalMouseInfoStruct.LeftButton=true;			
+					GlobalMouseInfoStruct.RightButton=false;
 					GlobalMouseInfoStruct.Scroll=false;
 					GlobalMouseInfoStruct.AX=0;
 					GlobalMouseInfoStruct.AY=0;
@@ -641,6 +642,7 @@ namespace Com.Beltetro.RD.TotalInput
 				if (e.Button==System.Windows.Forms.MouseButtons.Right)
 				{
 					GlobalMouseInfoStruct.RightButton=true;
+					GlobalMouseInfoStruct.LeftButton=false;
 					GlobalMouseInfoStruct.Scroll=false;
 					GlobalMouseInfoStruct.AX=0;
 					GlobalMouseInfoStruct.AY=0;

@@ -136,7 +136,31 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 			Mouse("PanelMain_MouseUp", MouseButtons.Left, 103, 52);
 			Mouse("PanelMain_MouseDown", MouseButtons.Left, 103, 52);
 			Mouse("PanelMain_MouseUp", MouseButtons.Left, 103, 52);
-			Assert.True(Printed("MouseEvent(3, 2, False, False, False)", "MouseEvent(0, 0, True, False, False)"));
+			// A right release clicks the right button alone, and the next tap the left alone.
+			Mouse("PanelMain_MouseDown", MouseButtons.Right, 103, 52);
+			Mouse("PanelMain_MouseUp", MouseButtons.Right, 103, 52);
+			Mouse("PanelMain_MouseDown", MouseButtons.Left, 103, 52);
+			Mouse("PanelMain_MouseUp", MouseButtons.Left, 103, 52);
+			Assert.True(Printed("MouseEvent(3, 2, False, False, False)", "MouseEvent(0, 0, True, False, False)",
+				"MouseEvent(0, 0, False, True, False)", "MouseEvent(0, 0, True, False, False)"));
+		}
+
+		[Fact]
+		public void The_top_bar_hides_and_shows_the_theme_boxes_and_moves_the_mouse_buttons_away_and_back()
+		{
+			ConnectForm();
+			Form.Show();
+			TapThemeSlot("Office Tools");
+			Control LeftButton = (Control)Field(Form, "LeftButton");
+			Assert.True(Boxes().All(Box => Box.Visible));
+			Mouse("TIMenu_MouseUp", MouseButtons.Left, 30, 10);
+			Assert.True(Boxes().All(Box => !Box.Visible));
+			Mouse("TIMenu_MouseUp", MouseButtons.Left, 30, 10);
+			Assert.True(Boxes().All(Box => Box.Visible));
+			Mouse("TIMenu_MouseUp", MouseButtons.Left, 100, 10);
+			Assert.Equal(275, LeftButton.Top);
+			Mouse("TIMenu_MouseUp", MouseButtons.Left, 100, 10);
+			Assert.Equal(239, LeftButton.Top);
 		}
 
 		[Fact]
