@@ -1,6 +1,9 @@
 using System;
+using System.Diagnostics;
 using System.Drawing;
+using System.Linq;
 using System.Threading;
+using System.Xml;
 using Com.Beltetro.RD.TotalInputElite;
 using Xunit;
 
@@ -91,6 +94,24 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 				PDA.Send(XML + "<KEYBOARD>\r\n  <SHIFT>False</SHIFT>\r\n  <ALT>False</ALT>\r\n  <CONTROL>True</CONTROL>\r\n  <KEYCODE>c</KEYCODE>\r\n  <CHARINT>67</CHARINT>\r\n  <CHAR>c</CHAR>\r\n</KEYBOARD>");
 			}
 			Assert.Equal(new string[] { "MouseEvent(5, -3, True, False, False)", "KeybdEvent(162, 1)", "KeybdEvent(67, 1)", "KeybdEvent(162, 3)", "KeybdEvent(67, 3)" }, Lines());
+		}
+
+		[Fact]
+		public void Active_windows_list_gets_the_desktops_windows()
+		{
+			string Reply;
+			using (ProtocolPeer PDA = new ProtocolPeer(Port))
+			{
+				PDA.Send(XML + "<ACTIVEWINDOWSLIST />");
+				Reply = PDA.Receive();
+			}
+			XmlDocument Windows = new XmlDocument();
+			Windows.LoadXml(Reply);
+			XmlNode[] Entries = Windows.SelectNodes("/ACTIVEWINDOWSLIST/WINDOW").Cast<XmlNode>().ToArray();
+			// The stand-in's windows are this machine's processes, by id and name; one may end meanwhile.
+			var Running = Process.GetProcesses().ToDictionary(Each => Each.Id.ToString(), Each => Each.ProcessName);
+			Assert.NotEmpty(Entries);
+			Assert.True(Entries.Count(Entry => Running.ContainsKey(Entry["WHDL"].InnerText) && Running[Entry["WHDL"].InnerText] == Entry["TITLE"].InnerText) >= Entries.Length - 1);
 		}
 
 		[Fact]
