@@ -1,5 +1,6 @@
 extern alias client;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -45,9 +46,9 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 		/// The title of every other window that the form shows from here on, such as its error
 		/// message, each closed at once so the test goes on.
 		/// </summary>
-		private System.Collections.Generic.List<string> WatchErrors()
+		private List<string> WatchErrors()
 		{
-			System.Collections.Generic.List<string> Shown = new System.Collections.Generic.List<string>();
+			List<string> Shown = new List<string>();
 			ErrorWatch.Interval = 50;
 			ErrorWatch.Tick += delegate
 			{
@@ -192,7 +193,7 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 		{
 			ConnectForm();
 			Form.Show();
-			System.Collections.Generic.List<string> Errors = WatchErrors();
+			List<string> Errors = WatchErrors();
 			// Shift, z, then CTRL, ALT, F4, then the space bar, tapped on the keyboard picture.
 			foreach (int[] Tap in new int[][] { new int[] { 10, 76 }, new int[] { 30, 76 }, new int[] { 10, 93 }, new int[] { 70, 93 }, new int[] { 75, 8 }, new int[] { 120, 93 } })
 			{

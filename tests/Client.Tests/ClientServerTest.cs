@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Threading;
 using Com.Beltetro.RD.TotalInputElite;
 using ClientX250Intelect = client::Com.Beltetro.RD.TotalInput.ClientX250Intelect;
-using SocketClientPDA = client::Com.Beltetro.RD.TotalInput.SocketClientPDA;
 using Intelect = server::Com.Beltetro.RD.TotalInput.Intelect;
 using TotalInputServer = server::Com.Beltetro.RD.TotalInput.TotalInputServer;
 
@@ -53,18 +52,6 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 			ClientSettings.ServerName = "127.0.0.1";
 			ClientSettings.ServerPort = Port;
 			ClientSettings.WriteIni();
-		}
-
-		/// <summary>
-		/// A connected socket client, made as MainForm's Connect makes it from the settings file.
-		/// </summary>
-		protected SocketClientPDA Connect(ClientX250Intelect Client)
-		{
-			Client.ReadIniFile();
-			SocketClientPDA Socket = new SocketClientPDA(Client.ServerName, Client.ServerPort, Client.ServerProtocol);
-			Socket.StartClient();
-			Client.IsClientConnected = Socket.IsClientConnected;
-			return Socket;
 		}
 
 		protected static bool WaitFor(Func<bool> Condition)
