@@ -149,9 +149,8 @@ namespace Com.Beltetro.RD.TotalInput
                             //Get value from list and load
                             Value = Data.GetItem(i);
                             // Inside the loop, every item goes through the same writer and stream,
-                            // and each one writes a new XML declaration. ToArray returns
-                            // everything written so far, so item i's bytes also contain the output
-                            // of items 0 to i-1.
+                            // and each one writes a new XML declaration. The stream is emptied
+                            // once an item has its bytes, so each item holds its own document.
                             MouseStatus = Value.ValueMOUSEI;
                             //Generate XML
                             XmlWriter.Formatting = Formatting.Indented;
@@ -172,9 +171,8 @@ namespace Com.Beltetro.RD.TotalInput
                             if (TmpStream!=null)
                             {
                                 TmpStream.Position = 0;
-                                // ToArray copies the whole buffer whatever Position is, so
-                                // resetting Position has no effect on what is added.
                                 XMLData.Add("MESSAGETEXT",TmpStream.ToArray());
+                                TmpStream.SetLength(0);
                             }
                         }
 
@@ -281,6 +279,7 @@ namespace Com.Beltetro.RD.TotalInput
                         {
                             TmpStream.Position = 0;
                             XMLData.Add("MESSAGETEXT",TmpStream.ToArray());
+                            TmpStream.SetLength(0);
                         }
                     }
 
@@ -333,6 +332,7 @@ namespace Com.Beltetro.RD.TotalInput
                         {
                             TmpStream.Position = 0;
                             XMLData.Add("MESSAGETEXT",TmpStream.ToArray());
+                            TmpStream.SetLength(0);
                         }
                     }
 
@@ -396,6 +396,7 @@ namespace Com.Beltetro.RD.TotalInput
                         {
                             TmpStream.Position = 0;
                             XMLData.Add("MESSAGETEXT",TmpStream.ToArray());
+                            TmpStream.SetLength(0);
                         }
                     }
                     return XMLData;
@@ -596,6 +597,14 @@ namespace Com.Beltetro.RD.TotalInput
                                 if(XmlReader.Name.ToUpper() =="SHIFT")
                                 {
                                     ParsedDataClass.Add("SHIFT",XmlReader.ReadElementString());
+                                }
+                                else if (XmlReader.Name.ToUpper() =="ALT")
+                                {
+                                    ParsedDataClass.Add("ALT",XmlReader.ReadElementString());
+                                }
+                                else if (XmlReader.Name.ToUpper() =="CONTROL")
+                                {
+                                    ParsedDataClass.Add("CONTROL",XmlReader.ReadElementString());
                                 }
                                 else if (XmlReader.Name.ToUpper() =="KEYCODE")
                                 {

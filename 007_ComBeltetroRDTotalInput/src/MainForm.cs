@@ -446,6 +446,7 @@ namespace Com.Beltetro.RD.TotalInput
 			catch(Exception ex)
 			{
 				this.ErrorHandler(ex);
+				ConnectDisConnect.Enabled=true;
 			}
 		}
 
@@ -491,8 +492,11 @@ namespace Com.Beltetro.RD.TotalInput
 										// ThemeRefresh's next 2000 ms tick. A newer payload
 										// arriving before that tick replaces the older one, so
 										// only the latest is built. A reply with no TOTALINDS item
-										// leaves this empty and nothing is rebuilt.
+										// leaves this empty, nothing is rebuilt and the loading
+										// picture is hidden again.
 										this.GlobalXML=ParsedStr;
+										if (ParsedStr=="")
+											pbLoading.Visible=false;
 									}
 									break ;
 								case ActionLocalResult.ActionType.ErrorStartTransactionReceiving :
@@ -1698,6 +1702,8 @@ namespace Com.Beltetro.RD.TotalInput
 						e.Graphics.DrawString(CustomMenuInfo[i].MenuName, ItemFont, Brush, CurrPosition, 8);
 					}					
 				}
+				ItemFont.Dispose();
+				Brush.Dispose();
 			}
 			catch(Exception ex)
 			{

@@ -275,9 +275,9 @@ namespace Com.Beltetro.RD.TotalInput
 		{
 			try
 			{
-                // Accepts any text that parses as Int32; empty text fails too, which keeps OK
-                // disabled until a number is entered.
-                Convert.ToInt32(EdServerPort.Text);
+                // Accepts any text that parses as a port number, 0 to 65535; empty text fails
+                // too, which keeps OK disabled until a number is entered.
+                Convert.ToUInt16(EdServerPort.Text);
 				PortError.Visible = false;
 				Ok.Enabled = true;
 			}

@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using System.Resources;
 using System.Text;
+using System.Xml;
 using Xunit;
 using ClientX250Intelect = client::Com.Beltetro.RD.TotalInput.ClientX250Intelect;
 using ActionType = Com.Beltetro.RD.TotalInput.ActionLocalResult.ActionType;
@@ -24,27 +25,34 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 			return Data;
 		}
 
-		public static TheoryData<XMLMessageType, string, object, string> Requests = new TheoryData<XMLMessageType, string, object, string>
+		/// <summary>
+		/// Each request comes after a longer one of its kind, as the second item of one message.
+		/// </summary>
+		public static TheoryData<XMLMessageType, string, object, object, string> Requests = new TheoryData<XMLMessageType, string, object, object, string>
 		{
-			{ XMLMessageType.MouseMove, "MOUSE", new MouseInfo { AX = 3, AY = -2 }, "<MOUSEX>3</MOUSEX>" },
-			{ XMLMessageType.HardKeyboard, "KEYBOARD", new KeyInfo { KeyCode = "Y", CharInt = 89, Shift = true }, "<CHARINT>89</CHARINT>" },
-			{ XMLMessageType.Parameters, "KEYBOARD", new KeyInfo { KeyCode = "q", CharInt = 81 }, "<KEYCODE>q</KEYCODE>" },
-			{ XMLMessageType.ItemClick, "ITEMID", "7", "<THEMEITEM>" },
-			{ XMLMessageType.ThemeChange, "THEMEID", "8", "<THEMEREQUEST>" },
+			{ XMLMessageType.MouseMove, "MOUSE", new MouseInfo { AX = 300, AY = -200 }, new MouseInfo { AX = 3, AY = -2 }, "<MOUSEX>3</MOUSEX>" },
+			{ XMLMessageType.HardKeyboard, "KEYBOARD", new KeyInfo { KeyCode = "F12", CharInt = 123 }, new KeyInfo { KeyCode = "Y", CharInt = 89, Shift = true }, "<CHARINT>89</CHARINT>" },
+			{ XMLMessageType.Parameters, "KEYBOARD", new KeyInfo { KeyCode = "F12", CharInt = 123 }, new KeyInfo { KeyCode = "q", CharInt = 81 }, "<KEYCODE>q</KEYCODE>" },
+			{ XMLMessageType.ItemClick, "ITEMID", "17", "7", "<ITEMID>7</ITEMID>" },
+			{ XMLMessageType.ThemeChange, "THEMEID", "18", "8", "<THEMEID>8</THEMEID>" },
 		};
 
 		[Theory]
 		[MemberData(nameof(Requests))]
-		public void A_request_is_wrapped_for_sending_only_while_connected(XMLMessageType Type, string Name, object Value, string Expected)
+		public void A_request_is_wrapped_for_sending_only_while_connected(XMLMessageType Type, string Name, object Longer, object Value, string Expected)
 		{
 			ClientX250Intelect Client = new ClientX250Intelect();
-			ParsedData Data = Request(Type, Name, Value);
+			ParsedData Data = Request(Type, Name, Longer);
+			Data.Add(Name, Value);
 			Assert.Equal(ActionType.NoAction, Client.ActionResult(ref Data));
 			Assert.Equal(Type, Data.Type);
 
 			Client.IsClientConnected = true;
 			Assert.Equal(ActionType.Execute, Client.ActionResult(ref Data));
-			Assert.Contains(Expected, Encoding.UTF8.GetString(Data.GetItem(0).ValueBYTEA));
+			// Each item is a message of its own, one document with nothing of the item before it.
+			string Message = Encoding.UTF8.GetString(Data.GetItem(1).ValueBYTEA);
+			new XmlDocument().LoadXml(Message);
+			Assert.Contains(Expected, Message);
 
 			ParsedData Empty = new ParsedData(Type);
 			Assert.Equal(ActionType.NoAction, Client.ActionResult(ref Empty));
