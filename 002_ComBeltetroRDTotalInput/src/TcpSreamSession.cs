@@ -27,11 +27,13 @@ namespace Com.Beltetro.RD.TotalInput
 
         Socket socket = null;
         /// <summary>
-        /// A single receive reads at most 512 bytes. A control element longer than that, or two
-        /// elements in one read, can be split or merged, and the prefix tests below rely on each
-        /// read starting with one element.
+        /// A single receive reads at most one chunk, CurrentBufferSize bytes, which the constructor
+        /// sizes it to. A control element longer than that, or two elements in one read, can be
+        /// split or merged, and the prefix tests below rely on each read starting with one element.
         /// </summary>
         byte[] ReceiveBuffer = new byte[512]; 
+        // Keeps the bytes of a character that a read splits until the next read completes it.
+        Decoder ReceiveDecoder = UTF8Encoding.UTF8.GetDecoder();
         StringBuilder PacketsContent = new StringBuilder("");
         int LastReceivedLength = 0;
         int CurrentBufferSize = 512;
@@ -84,6 +86,7 @@ namespace Com.Beltetro.RD.TotalInput
                 ClientX250Intelect ClientIU = new ClientX250Intelect();
                 ClientIU.ReadIniFile(); 
                 this.CurrentBufferSize = ClientIU.BufferSize;
+                this.ReceiveBuffer = new byte[this.CurrentBufferSize];
                 String SendString = XML_BUFFER_SIZE + this.CurrentBufferSize.ToString() + XML_BUFFER_SIZE_END;
                 SendMessage(UTF8Encoding.UTF8.GetBytes(SendString.ToCharArray()));
             }
@@ -113,11 +116,12 @@ namespace Com.Beltetro.RD.TotalInput
 
         /// <summary>
         /// Receive callback. Any text that does not begin with a known control tag is treated as a
-        /// data chunk and acknowledged. The finally block always re-arms the receive, even after an
-        /// error or a shutdown.
+        /// data chunk and acknowledged. The finally block re-arms the receive after data or an
+        /// error, but not once the peer has closed the connection.
         /// </summary>
         private void OnMessageIn(IAsyncResult ar)
         {
+            Boolean IsShutDown = false;
             try
             {
                 try
@@ -128,7 +132,9 @@ namespace Com.Beltetro.RD.TotalInput
                         Int32 readBytes = handler.EndReceive(ar);
                         if (readBytes > 0)
                         {
-                            String ReceivedInString = UTF8Encoding.UTF8.GetString(ReceiveBuffer, 0, readBytes);
+                            char[] ReceivedChars = new char[ReceiveDecoder.GetCharCount(ReceiveBuffer, 0, readBytes)];
+                            ReceiveDecoder.GetChars(ReceiveBuffer, 0, readBytes, ReceivedChars, 0);
+                            String ReceivedInString = new String(ReceivedChars);
                             if ((ReceivedInString.StartsWith(XML_RECEIVE_OK))||
                                 (ReceivedInString.StartsWith(XML_END_TRANSMISSION))||
                                 (ReceivedInString.StartsWith(XML_BUFFER_SIZE))||
@@ -137,12 +143,10 @@ namespace Com.Beltetro.RD.TotalInput
                                 TcpSreamSession.XMLType EncodinXMLType = ParseXML(ReceivedInString);
                                 if (EncodinXMLType == XMLType.EndTrannsmission)
                                 {
-                                    // LastReceivedLength is the sender's byte count, but it is
-                                    // compared with the char length of the decoded text. These
-                                    // match only for single-byte UTF-8, for example 10 ASCII bytes
-                                    // give 10 chars, while "é" gives 2 bytes but 1 char and is
-                                    // rejected.
-                                    if ((LastReceivedLength == PacketsContent.Length) && (PacketsContent.ToString() != ""))
+                                    // LastReceivedLength is the sender's byte count, so it is
+                                    // compared with the byte count of the gathered text: "é" is
+                                    // 2 bytes but 1 char.
+                                    if ((LastReceivedLength == UTF8Encoding.UTF8.GetByteCount(PacketsContent.ToString())) && (PacketsContent.ToString() != ""))
                                     {
                                         OnStreamSReceivedEvent(this, new ReceivedEventArgs(EventType.Received, PacketsContent.ToString()));
                                         PacketsContent.Remove(0, PacketsContent.Length);
@@ -169,6 +173,7 @@ namespace Com.Beltetro.RD.TotalInput
                         {
                             // A read of zero bytes means the peer closed the connection
                             // gracefully.
+                            IsShutDown = true;
                             OnStreamSReceivedEvent(this, new ReceivedEventArgs(EventType.SessionShutDown, UTF8Encoding.UTF8.GetString(ReceiveBuffer, 0, 0)));
                         }
                     }
@@ -183,9 +188,10 @@ namespace Com.Beltetro.RD.TotalInput
             }
             finally
             {
-                // The receive is restarted even after a zero-byte read or an error, so a closed
-                // socket is polled again and flags an error from Start.
-                this.Start();
+                // The receive is restarted after an error too, but not after a zero-byte read,
+                // which would complete again at once.
+                if (!IsShutDown)
+                    this.Start();
             }
         }
 
@@ -221,6 +227,13 @@ namespace Com.Beltetro.RD.TotalInput
                         }
                         else if (reader.Name.ToUpper() == TAG_BUFFER_SIZE)
                         {
+                            // The peer's chunk size. The announcement is gathered like data, so
+                            // the end marker that closes it matches, and it is acknowledged.
+                            XMLT = TcpSreamSession.XMLType.BufferSize;
+                            CurrentBufferSize = Convert.ToInt32(reader.ReadElementString());
+                            ReceiveBuffer = new byte[CurrentBufferSize];
+                            PacketsContent.Append(XMLString);
+                            socket.Send(UTF8Encoding.UTF8.GetBytes(XML_RECEIVE_OK.ToCharArray()));
                         }
                         else if (reader.Name.ToUpper() == TAG_RESEND_COMMAND)
                         {
@@ -233,7 +246,9 @@ namespace Com.Beltetro.RD.TotalInput
                         else if (reader.Name.ToUpper() == TAG_RECEIVE_OK)
                         {
                             reader.Read();
-                            SocketSend();
+                            // An acknowledgement that comes while nothing is being sent is dropped.
+                            if (IsSending)
+                                SocketSend();
                         }
                         else
                         {

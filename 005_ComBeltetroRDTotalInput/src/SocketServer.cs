@@ -111,8 +111,8 @@ namespace Com.Beltetro.RD.TotalInput
 		{
 			try
 			{
-				// The field takes the socket only once it listens, so a start that fails, such as
-				// the one an accept ended by StopServer makes, leaves the listening socket in place.
+				// The field takes the socket only once it listens, so a start that fails leaves the
+				// listening socket in place; the failure goes to the caller.
 				Socket NewSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, CurrentProtocolType);
 				NewSocket.Bind(EndPointInfo);
 				NewSocket.Listen(8);
@@ -120,7 +120,9 @@ namespace Com.Beltetro.RD.TotalInput
 				Listener();
 			}
 			catch
-			{}
+			{
+				throw;
+			}
 		}
 
 		/// <summary>
@@ -220,6 +222,10 @@ namespace Com.Beltetro.RD.TotalInput
 				// Fire the event to notify the listener that a new connection has been accepted.
 				OnServerSReceivedEvent(this, new ReceivedEventArgs(EventType.Connected, "0"));
 
+			}
+			catch (ObjectDisposedException)
+			{
+				// StopServer closed the listener, which ends the pending accept; it stays stopped.
 			}
 			catch
 			{

@@ -84,6 +84,9 @@ namespace Com.Beltetro.RD.TotalInput
 		//Buffer For Incoming Data
 		private byte[] ReceiveBuffer =new byte[512];
 
+		//Keeps the bytes of a character that a read splits until the next read completes it.
+		private Decoder ReceiveDecoder = Encoding.UTF8.GetDecoder();
+
 		//Holds the Packets....
 		private StringBuilder PacketsContent=new StringBuilder("");
 
@@ -217,15 +220,17 @@ namespace Com.Beltetro.RD.TotalInput
 						if (Count > 0)
 						{
 							//Gets the String from the Received BYte Array
-							string ReceiveString = Encoding.UTF8.GetString(ReceiveBuffer, 0, Count);
+							char[] ReceiveChars = new char[ReceiveDecoder.GetCharCount(ReceiveBuffer, 0, Count)];
+							ReceiveDecoder.GetChars(ReceiveBuffer, 0, Count, ReceiveChars, 0);
+							string ReceiveString = new string(ReceiveChars);
 
 							//Checks for XML Received Codes, to see whether the data is Control Xml Message to handle the buffer size change.
 							if (ReceiveString.StartsWith(XML_RECEIVE_OK) || ReceiveString.StartsWith(XML_END_TRANSMISSION) || ReceiveString.StartsWith(XML_BUFFER_SIZE) || ReceiveString.StartsWith(XML_RESEND_COMMAND))
 							{
 								if (ParseXML(ReceiveString) == XMLType.EndTrannsmission)
 								{
-									//Compares the Current Length and the Previous Length for the validity check.
-									if (LastReceivedLength == PacketsContent.Length && PacketsContent.ToString() != "")
+									//Compares the announced byte count with the bytes received for the validity check.
+									if (LastReceivedLength == Encoding.UTF8.GetByteCount(PacketsContent.ToString()) && PacketsContent.ToString() != "")
 									{
 										OnStreamSReceivedEvent(this, new ReceivedEventArgs(EventType.Received, PacketsContent.ToString()));
 										//Makes the StringBuilder free for the further clarity.
@@ -266,7 +271,6 @@ namespace Com.Beltetro.RD.TotalInput
 					SendPosition = 0;
 					IsSending = false;
 					PacketsContent.Remove(0, PacketsContent.Length);
-					throw;
 				}
 			}
 			finally
@@ -320,7 +324,9 @@ namespace Com.Beltetro.RD.TotalInput
 						else if (xmlReader.Name.ToUpper() == TAG_RECEIVE_OK)
 						{
 							xmlReader.Read();
-							SocketSend();
+							//One that comes while nothing is being sent is dropped.
+							if (IsSending)
+								SocketSend();
 						}
 						else
 							xmlReader.Read();

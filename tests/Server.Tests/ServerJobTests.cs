@@ -92,8 +92,10 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 			{
 				PDA.SendFast(XML + "<MOUSE>\r\n  <MOUSEX>5</MOUSEX>\r\n  <MOUSEY>-3</MOUSEY>\r\n  <LEFTBUTTON>True</LEFTBUTTON>\r\n  <RIGHTBUTTON>False</RIGHTBUTTON>\r\n  <SCROLL>False</SCROLL>\r\n</MOUSE>");
 				PDA.Send(XML + "<KEYBOARD>\r\n  <SHIFT>False</SHIFT>\r\n  <ALT>False</ALT>\r\n  <CONTROL>True</CONTROL>\r\n  <KEYCODE>c</KEYCODE>\r\n  <CHARINT>67</CHARINT>\r\n  <CHAR>c</CHAR>\r\n</KEYBOARD>");
+				// A character of two bytes: the end marker counts bytes.
+				PDA.Send(XML + "<KEYBOARD>\r\n  <SHIFT>False</SHIFT>\r\n  <ALT>False</ALT>\r\n  <CONTROL>False</CONTROL>\r\n  <KEYCODE>E</KEYCODE>\r\n  <CHARINT>69</CHARINT>\r\n  <CHAR>é</CHAR>\r\n</KEYBOARD>");
 			}
-			Assert.Equal(new string[] { "MouseEvent(5, -3, True, False, False)", "KeybdEvent(162, 1)", "KeybdEvent(67, 1)", "KeybdEvent(162, 3)", "KeybdEvent(67, 3)" }, Lines());
+			Assert.Equal(new string[] { "MouseEvent(5, -3, True, False, False)", "KeybdEvent(162, 1)", "KeybdEvent(67, 1)", "KeybdEvent(162, 3)", "KeybdEvent(67, 3)", "KeybdEvent(69, 1)", "KeybdEvent(69, 3)" }, Lines());
 		}
 
 		[Fact]

@@ -11,7 +11,7 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 {
 	/// <summary>
 	/// The rules that the server's jobs rest on: message splitting, the virtual-key function, the
-	/// chunked send and the event log.
+	/// chunked send, listening and the event log.
 	/// </summary>
 	public class ServerRuleTests : ServerTest
 	{
@@ -21,7 +21,7 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 		[Theory]
 		[InlineData(XML + "<THEMEINITREQUEST />", ParsedDataTypes.XMLMessageType.xmlThemeInitRequestMessage, 1, 0)]
 		[InlineData(MOUSE, ParsedDataTypes.XMLMessageType.xmlMouseMessage, 1, 5)]
-		// A mouse wrapper's stream holds every message written so far, one after another.
+		// Two mouse messages sent fast can arrive in one read.
 		[InlineData(MOUSE + MOUSE, ParsedDataTypes.XMLMessageType.xmlMouseMessage, 2, 5)]
 		[InlineData(XML + "<THEMEREQUEST>\r\n  <THEMEID>x</THEMEID>\r\n</THEMEREQUEST>", ParsedDataTypes.XMLMessageType.ThemeRequest, 1, 1)]
 		[InlineData("<UNKNOWN />", ParsedDataTypes.XMLMessageType.xmlNoMessage, 1, 0)]
@@ -76,6 +76,20 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 				Assert.Equal("next", PDA.Receive());
 			}
 			Listener.Stop();
+		}
+
+		[Fact]
+		public void A_port_in_use_fails_the_start_and_a_stopped_server_listens_no_more()
+		{
+			StartServer();
+			Assert.ThrowsAny<SocketException>(() => new TotalInputServer(new Intelect()).Start());
+			int StoppedPort = FreePort();
+			SocketServer Stopped = new SocketServer("127.0.0.1", StoppedPort, ProtocolType.Tcp);
+			Stopped.OnServerSReceivedEvent += delegate { };
+			Stopped.StartServer();
+			Stopped.StopServer();
+			System.Threading.Thread.Sleep(300);
+			Assert.ThrowsAny<SocketException>(() => new TcpClient().Connect(IPAddress.Loopback, StoppedPort));
 		}
 
 		[Fact]
