@@ -1167,11 +1167,14 @@ namespace Com.Beltetro.RD.TotalInput
 				if(this.CurrentBox.Height < 11 || this.CurrentBox.Width < 11)
 				{
 					this.CurrentBox.Dispose();
-					// Controls[0] is read after Dispose has removed the stub, so this assumes at
-					// least one other item already exists on the working area.
-					this.CurrentBox =  (PictureBox)pbWorkingArea.Controls[0];
-					this.CurrentBox.BorderStyle = BorderStyle.FixedSingle;
-					ShowItemInfo();
+					// Controls[0] is read after Dispose has removed the stub, when another item
+					// exists on the working area.
+					if (pbWorkingArea.Controls.Count > 0)
+					{
+						this.CurrentBox =  (PictureBox)pbWorkingArea.Controls[0];
+						this.CurrentBox.BorderStyle = BorderStyle.FixedSingle;
+						ShowItemInfo();
+					}
 				}
 				else
 				{
@@ -1299,15 +1302,15 @@ namespace Com.Beltetro.RD.TotalInput
 				if (this.IsMouseDown == true)
 				{
 					// The pointer position is passed as a size relative to the box origin, so the
-					// box can only grow while its extent stays within the 239 by 267 area.
+					// box only grows right and down; its far corner stops at the area's right and
+					// bottom edges, 239 and 267.
 					if(IsInWorkingArea(e.X - this.CurrentBox.Location.X,e.Y - this.CurrentBox.Location.Y))
 					{
-						// The current lower-right corner is also checked; once a box reaches the
-						// edge it stops resizing on this drag.
+						// The current lower-right corner is also checked.
 						if(IsInWorkingArea(this.CurrentBox.Location.X + this.CurrentBox.Width, this.CurrentBox.Location.Y + this.CurrentBox.Height))
 						{
-							this.CurrentBox.Width = (e.X - this.CurrentBox.Location.X);
-							this.CurrentBox.Height = (e.Y - this.CurrentBox.Location.Y);
+							this.CurrentBox.Width = (Math.Min(e.X, 239) - this.CurrentBox.Location.X);
+							this.CurrentBox.Height = (Math.Min(e.Y, 267) - this.CurrentBox.Location.Y);
 							Application.DoEvents();
 						}
 					}

@@ -45,9 +45,10 @@ namespace Com.Beltetro.RD.TotalInputElite
             }
             catch (Exception ex)
             {
-                // Errors are logged only, so the object can exist with empty or partly loaded
-                // data.
+                // Errors are logged and the data is dropped, as if never loaded, so a file that
+                // is read only in part is never saved over with what was read.
                 ErrorLog.WriteLog(ex.Message, System.Diagnostics.EventLogEntryType.Error);
+                TotalIn = null;
             }
         }
 
@@ -227,11 +228,11 @@ namespace Com.Beltetro.RD.TotalInputElite
                                 // the catch turns into a false result with the item kept.
                                 DataRow[] drItemTypes = TotalIn.Tables[TB_ItemType].Select("ItemTypeID = '" + (string)drTemplate[ROW_ITEMTYPE] + "'");
                                 if ((bool)drItemTypes[0][ROW_ACTIVE] && (new Guid((string)drItemTypes[0][ROW_ITEMTYPE]) !=
-                                    new Guid((string)row[0][ROW_ITEMTYPE])))
+                                    new Guid((string)row[0][ROW_ITEMTYPE])) && (string)drTemplate[ROW_FUNCTION] == (string)row[0][ROW_FUNCTION])
                                     anotherItemTypeIsActive = true;
                             }
                             // The referenced type stays active while any other active item type
-                            // still holds a template item.
+                            // still holds a template item that refers to it.
                             if (!anotherItemTypeIsActive)
                                 ItemTypeActiveStateUpdate(new Guid((string)row[0][ROW_FUNCTION]), false);
                         }                            
@@ -284,7 +285,8 @@ namespace Com.Beltetro.RD.TotalInputElite
                     // own.
                     DataRow[] rowitems = TotalIn.Tables[TB_Items].Select("ItemTypeID='" + ItemTypeID.ToString() + "'");
                     foreach (DataRow rowitem in rowitems)
-                        DeleteItem(new Guid((string)rowitem[ROW_ITEMID]));
+                        if (!DeleteItem(new Guid((string)rowitem[ROW_ITEMID])))
+                            return false;
                     // The type row is removed only after its items, so no item is left pointing at
                     // a missing type.
                     TotalIn.Tables[TB_ItemType].Rows.Remove(row[0]);
@@ -534,8 +536,8 @@ namespace Com.Beltetro.RD.TotalInputElite
 
 
         /// <summary>
-        /// Encodes the bitmap in its own raw format; a failure is logged and yields an empty array
-        /// instead of null.
+        /// Encodes the bitmap in its own raw format, or as PNG when it was made in memory, which
+        /// has no encoder; a failure is logged and yields an empty array instead of null.
         /// </summary>
         private byte[] ImageToByte(Bitmap Picture)
         {
@@ -543,7 +545,7 @@ namespace Com.Beltetro.RD.TotalInputElite
             try
             {
                 System.IO.MemoryStream istream = new System.IO.MemoryStream();
-                Picture.Save(istream, Picture.RawFormat);
+                Picture.Save(istream, Picture.RawFormat.Equals(System.Drawing.Imaging.ImageFormat.MemoryBmp) ? System.Drawing.Imaging.ImageFormat.Png : Picture.RawFormat);
                 DataByte = new byte[istream.Length - 1];
                 // ToArray returns the stream's full content and replaces the array sized on the
                 // line before.

@@ -106,6 +106,18 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 			Answer<Form>(Box => { }, "OK");
 			Run("btnDeleteTheme_Click");
 			Assert.Equal(new[] { "Office" }, Names(Saved.GetItemTypes()));
+			// A theme other than the first, with a box, is renamed and another made: the area shows
+			// the items of the theme selected.
+			Guid Work = NewTheme("Work");
+			ComboBox Themes = Field<ComboBox>("cbItemType");
+			Themes.SelectedValue = Work.ToString();
+			Draw(20, 30, 80, 70);
+			Answer<NewTheme>(Dialog => Dialog.edThemeName.Text = "Job", "OK");
+			Run("btnEditTheme_Click");
+			Assert.Equal(Saved.GetItemsbyItemType(new Guid(Themes.SelectedValue.ToString())).Rows.Count, Designer.pbWorkingArea.Controls.Count);
+			Themes.SelectedValue = Work.ToString();
+			NewTheme("Spare");
+			Assert.Equal(Saved.GetItemsbyItemType(new Guid(Themes.SelectedValue.ToString())).Rows.Count, Designer.pbWorkingArea.Controls.Count);
 		}
 
 		private static string[] Names(DataTable Themes)
@@ -142,6 +154,10 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 			Answer<Form>(Box => { }, "OK");
 			Run("btnDeleteItem_Click");
 			Assert.Equal(0, Saved.GetItemsbyItemType(Theme).Rows.Count);
+			// A box dragged past the right edge at once ends at that edge.
+			Draw(200, 100, 300, 140);
+			Item = Saved.GetItemsbyItemType(Theme).Rows[0];
+			Assert.Equal(new object[] { 200, 39 }, new object[] { Item["StartX"], Item["Width"] });
 		}
 
 		[Fact]

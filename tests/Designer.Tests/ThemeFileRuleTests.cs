@@ -7,7 +7,8 @@ using Xunit;
 namespace Com.Beltetro.RD.TotalInput.Tests
 {
 	/// <summary>
-	/// 009's rules behind the designer's Export and Import of the active configuration.
+	/// 009's rules behind the designer's Export and Import of the active configuration, and its
+	/// reading of the theme file.
 	/// </summary>
 	public class ThemeFileRuleTests : TestSandbox
 	{
@@ -39,6 +40,17 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 			Assert.Equal("Red", Assert.Single(Skins.Select(""))[TotalInDBClass.ROW_SKINNAME]);
 			Assert.False((bool)Skins.Rows[0][TotalInDBClass.ROW_ACTIVE]);
 			Assert.Equal(3, Saved.GetItemTypes().DataSet.Tables[TotalInDBClass.TB_FunctionType].Rows.Count);
+		}
+
+		[Fact]
+		public void A_theme_file_read_only_in_part_is_not_saved_over()
+		{
+			new TotalInDBClass().InserItemType("Kept");
+			string Text = File.ReadAllText("TotalInputDB.xml");
+			File.WriteAllText("TotalInputDB.xml", Text.Substring(0, Text.Length - 30));
+			byte[] Cut = File.ReadAllBytes("TotalInputDB.xml");
+			Assert.Equal(Guid.Empty, new TotalInDBClass().InserItemType("New"));
+			Assert.Equal(Cut, File.ReadAllBytes("TotalInputDB.xml"));
 		}
 
 		[Fact]
