@@ -56,7 +56,7 @@ namespace Com.Beltetro.RD.TotalInput
 		{
 			try
 			{
-				return System.Text.ASCIIEncoding.ASCII.GetString(this.GetWindowsBytesList(), 0, StreamLength);
+				return System.Text.Encoding.UTF8.GetString(this.GetWindowsBytesList(), 0, StreamLength);
 			}
 			catch (Exception ex)
 			{
@@ -88,7 +88,7 @@ namespace Com.Beltetro.RD.TotalInput
 				// Write our root element.
 				writer.WriteStartElement(XML_ACTIVE_WINDOWS_LIST);
 
-				for (int i = 0; i < AllProcessesList.Count - 1; i++)
+				for (int i = 0; i < AllProcessesList.Count; i++)
 				{
 					ProcessingWin32 = (Win32Window)AllProcessesList[i];
 					if ((ProcessingWin32.IsParent(ProcessingWin32.Window)) && (ProcessingWin32.IsWindowVisible2(ProcessingWin32.Window)) && (ProcessingWin32.Text != ""))
@@ -438,8 +438,9 @@ namespace Com.Beltetro.RD.TotalInput
 				else
 				{
 					rk = Registry.LocalMachine.CreateSubKey(Intelect.RegKey);
-					rk.SetValue(Intelect.PORT_KEY, "6606");
+					rk.SetValue(Intelect.PORT_KEY, 6606);
 				}
+				rk.Close();
 			}
 			catch (Exception ex)
 			{
@@ -463,8 +464,9 @@ namespace Com.Beltetro.RD.TotalInput
 				else
 				{
 					rk = Registry.LocalMachine.CreateSubKey(Intelect.RegKey);
-					rk.SetValue(Intelect.PROTOCOL_KEY, "0");
+					rk.SetValue(Intelect.PROTOCOL_KEY, 0);
 				}
+				rk.Close();
 			}
 			catch (Exception ex)
 			{
@@ -490,6 +492,7 @@ namespace Com.Beltetro.RD.TotalInput
 					rk = Registry.LocalMachine.CreateSubKey(Intelect.RegKey);
 					rk.SetValue(Intelect.COMPUTER_NAME_KEY, SystemInformation.ComputerName);
 				}
+				rk.Close();
 			}
 			catch (Exception ex)
 			{
@@ -515,6 +518,7 @@ namespace Com.Beltetro.RD.TotalInput
 					rk = Registry.LocalMachine.CreateSubKey(Intelect.RegKey);
 					rk.SetValue(Intelect.AUTORUN_KEY, Convert.ToInt32(true));
 				}
+				rk.Close();
 			}
 			catch (Exception ex)
 			{
@@ -532,6 +536,7 @@ namespace Com.Beltetro.RD.TotalInput
 				rk = Registry.LocalMachine.OpenSubKey(Intelect.RegKey);
 				if (rk != null)
 				{
+					rk.Close();
 					rk = Registry.LocalMachine.CreateSubKey(Intelect.RegKey);
 					rk.SetValue(Intelect.PORT_KEY, PortNumber);
 				}
@@ -540,6 +545,7 @@ namespace Com.Beltetro.RD.TotalInput
 					rk = Registry.LocalMachine.CreateSubKey(Intelect.RegKey);
 					rk.SetValue(Intelect.PORT_KEY, PortNumber);
 				}
+				rk.Close();
 			}
 			catch (Exception ex)
 			{
@@ -556,6 +562,7 @@ namespace Com.Beltetro.RD.TotalInput
 				rk = Registry.LocalMachine.OpenSubKey(Intelect.RegKey);
 				if (rk != null)
 				{
+					rk.Close();
 					rk = Registry.LocalMachine.CreateSubKey(Intelect.RegKey);
 					rk.SetValue(Intelect.PROTOCOL_KEY, ProtocolID);
 				}
@@ -564,6 +571,7 @@ namespace Com.Beltetro.RD.TotalInput
 					rk = Registry.LocalMachine.CreateSubKey(Intelect.RegKey);
 					rk.SetValue(Intelect.PROTOCOL_KEY, ProtocolID);
 				}
+				rk.Close();
 			}
 			catch (Exception ex)
 			{
@@ -580,6 +588,7 @@ namespace Com.Beltetro.RD.TotalInput
 				rk = Registry.LocalMachine.OpenSubKey(Intelect.RegKey);
 				if (rk != null)
 				{
+					rk.Close();
 					rk = Registry.LocalMachine.CreateSubKey(Intelect.RegKey);
 					rk.SetValue(Intelect.COMPUTER_NAME_KEY, ComputerName);
 				}
@@ -588,6 +597,7 @@ namespace Com.Beltetro.RD.TotalInput
 					rk = Registry.LocalMachine.CreateSubKey(Intelect.RegKey);
 					rk.SetValue(Intelect.COMPUTER_NAME_KEY, ComputerName);
 				}
+				rk.Close();
 			}
 			catch (Exception ex)
 			{
@@ -821,6 +831,7 @@ namespace Com.Beltetro.RD.TotalInput
 					System.Diagnostics.Process p = new System.Diagnostics.Process();
 					p.StartInfo.FileName = FunctionString;
 					p.Start();
+					p.Dispose();
 				}
 				// Send Keystrokes
 				else if (new Guid(Items.Rows[0][ROW_FUNCTIONTYPE].ToString()) == new Guid(FUNCTIONTYPE_VIRTUALKEY))
@@ -848,7 +859,7 @@ namespace Com.Beltetro.RD.TotalInput
 									Key = 164; //ALT
                                     break;
 								case 16:
-									Key = 17; //SHIFT
+									Key = 160; //SHIFT
 									break;
 								default:
 									Key = VKey;

@@ -604,9 +604,7 @@ namespace Com.Beltetro.RD.TotalInput
 				TKeyStroke.FunKey = FunctionalKey.Normal;
 				TKeyStroke.HasCapitalLetter = false;
 				KeyList.Add(TKeyStroke);
-				// The code differs from the Shift entry's label, but FindKey(int, int) acts on
-				// FunKey rather than on the code.
-				TKeyStroke.RegCode = 17;
+				TKeyStroke.RegCode = 160;
 				TKeyStroke.RegLater = "Shift";
 				TKeyStroke.CapLater = "Shift";
 				TKeyStroke.XStart = 0;
