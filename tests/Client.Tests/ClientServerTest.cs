@@ -4,7 +4,6 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
-using System.Threading;
 using Com.Beltetro.RD.TotalInputElite;
 using ClientX250Intelect = client::Com.Beltetro.RD.TotalInput.ClientX250Intelect;
 using Intelect = server::Com.Beltetro.RD.TotalInput.Intelect;
@@ -52,13 +51,6 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 			ClientSettings.ServerName = "127.0.0.1";
 			ClientSettings.ServerPort = Port;
 			ClientSettings.WriteIni();
-		}
-
-		protected static bool WaitFor(Func<bool> Condition)
-		{
-			for (int i = 0; i < 250 && !Condition(); i++)
-				Thread.Sleep(20);
-			return Condition();
 		}
 
 		protected bool Printed(params string[] Lines)

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using Xunit;
 
 // Sockets, the registry and the working folder are shared by the whole process.
@@ -40,6 +41,16 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 		protected void CaptureOutput()
 		{
 			Console.SetOut(TextWriter.Synchronized(Output));
+		}
+
+		/// <summary>
+		/// Waits up to 5 s for the condition, for what a socket or a timer does on another thread.
+		/// </summary>
+		protected static bool WaitFor(Func<bool> Condition)
+		{
+			for (int i = 0; i < 250 && !Condition(); i++)
+				Thread.Sleep(20);
+			return Condition();
 		}
 
 		protected static int FreePort()

@@ -86,9 +86,14 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 			new TotalInputServer(new Intelect()).Start();
 		}
 
-		protected string[] Lines()
+		/// <summary>
+		/// The lines printed so far, once there are at least Count of them or 5 s have passed.
+		/// </summary>
+		protected string[] Lines(int Count = 0)
 		{
-			return Output.ToString().Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+			string[] Printed = null;
+			WaitFor(() => (Printed = Output.ToString().Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries)).Length >= Count);
+			return Printed;
 		}
 	}
 }

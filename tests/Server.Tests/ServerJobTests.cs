@@ -82,7 +82,7 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 			{
 				PDA.Send(XML + "<THEMEITEM>\r\n  <ITEMID>" + ShiftA + "</ITEMID>\r\n</THEMEITEM>");
 			}
-			Assert.Equal(new string[] { "KeybdEvent(160, 1)", "KeybdEvent(65, 1)", "KeybdEvent(160, 3)", "KeybdEvent(65, 3)" }, Lines());
+			Assert.Equal(new string[] { "KeybdEvent(160, 1)", "KeybdEvent(65, 1)", "KeybdEvent(160, 3)", "KeybdEvent(65, 3)" }, Lines(4));
 		}
 
 		[Fact]
@@ -95,7 +95,7 @@ namespace Com.Beltetro.RD.TotalInput.Tests
 				// A character of two bytes: the end marker counts bytes.
 				PDA.Send(XML + "<KEYBOARD>\r\n  <SHIFT>False</SHIFT>\r\n  <ALT>False</ALT>\r\n  <CONTROL>False</CONTROL>\r\n  <KEYCODE>E</KEYCODE>\r\n  <CHARINT>69</CHARINT>\r\n  <CHAR>é</CHAR>\r\n</KEYBOARD>");
 			}
-			Assert.Equal(new string[] { "MouseEvent(5, -3, True, False, False)", "KeybdEvent(162, 1)", "KeybdEvent(67, 1)", "KeybdEvent(162, 3)", "KeybdEvent(67, 3)", "KeybdEvent(69, 1)", "KeybdEvent(69, 3)" }, Lines());
+			Assert.Equal(new string[] { "MouseEvent(5, -3, True, False, False)", "KeybdEvent(162, 1)", "KeybdEvent(67, 1)", "KeybdEvent(162, 3)", "KeybdEvent(67, 3)", "KeybdEvent(69, 1)", "KeybdEvent(69, 3)" }, Lines(7));
 		}
 
 		[Fact]
