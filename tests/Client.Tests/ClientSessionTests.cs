@@ -15,7 +15,7 @@ using TcpSreamSession = client::Com.Beltetro.RD.TotalInput.TcpSreamSession;
 namespace Com.Beltetro.RD.TotalInput.Tests
 {
 	/// <summary>
-	/// The client's end of the protocol, 002's session, against a peer on loopback that speaks
+	/// The client's end of the protocol, its TcpSreamSession, against a peer on loopback that speaks
 	/// the server's end byte by byte.
 	/// </summary>
 	public class ClientSessionTests : TestSandbox

@@ -7,7 +7,7 @@ using Xunit;
 namespace Com.Beltetro.RD.TotalInput.Tests
 {
 	/// <summary>
-	/// 009's rules behind the designer's Export and Import of the active configuration, and its
+	/// TotalInputElite's rules behind the designer's Export and Import of the active configuration, and its
 	/// reading of the theme file.
 	/// </summary>
 	public class ThemeFileRuleTests : TestSandbox

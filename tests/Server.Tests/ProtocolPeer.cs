@@ -10,7 +10,7 @@ using Xunit;
 namespace Com.Beltetro.RD.TotalInput.Tests
 {
 	/// <summary>
-	/// A PDA's end of the protocol, written from 002's rules: the BUFFERSIZE handshake, data in
+	/// A PDA's end of the protocol, written from the client's TcpSreamSession: the BUFFERSIZE handshake, data in
 	/// 512-byte chunks each acknowledged with RECEIVEOK and closed by ENDTRANSMISSION, or one
 	/// SENDFAST piece.
 	/// </summary>

@@ -6,7 +6,7 @@ using Xunit;
 namespace Com.Beltetro.RD.TotalInput.Tests
 {
 	/// <summary>
-	/// 009's rules for which themes are active, and what a delete takes with it.
+	/// TotalInputElite's rules for which themes are active, and what a delete takes with it.
 	/// </summary>
 	public class ThemeDataRuleTests : TestSandbox
 	{
