@@ -720,7 +720,7 @@ namespace Com.Beltetro.RD.TotalInput
 			}
 		}
 
-		public void OnReceive(ReceivedEventArgs e, ref SocketServer TestSocketServer)
+		public void OnReceive(ReceivedEventArgs e, ref SocketServer Server)
 		{
 			try
 			{
@@ -733,7 +733,7 @@ namespace Com.Beltetro.RD.TotalInput
 						switch (PD.Type)
 						{
 							case XMLMessageType.xmlActiveWindowIndicatorMessage:
-								TestSocketServer.SendMessage(GetWindowsBytesList());
+								Server.SendMessage(GetWindowsBytesList());
 								break;
 							case XMLMessageType.xmlKeyMessage:
 								int Key = 0;
@@ -784,7 +784,7 @@ namespace Com.Beltetro.RD.TotalInput
 									if (PV.Name == XML_ITEM_ID)
 										ItemID = new Guid(PV.ValueSTR);
 								}
-								SendThemeEvent(ItemID, ref TestSocketServer);
+								SendThemeEvent(ItemID, ref Server);
 								break;
 							case XMLMessageType.ThemeRequest:
 								Guid ThemeID = Guid.Empty;
@@ -796,12 +796,12 @@ namespace Com.Beltetro.RD.TotalInput
 								if (ThemeID != Guid.Empty)
 								{
 									TotalInputElite.TotalInDBClass TDBC = new TotalInputElite.TotalInDBClass();
-									TestSocketServer.SendMessage(TDBC.GetThemeItems(ThemeID));
+									Server.SendMessage(TDBC.GetThemeItems(ThemeID));
 								}
 								break;
 							case XMLMessageType.xmlThemeInitRequestMessage:
 								TotalInputElite.TotalInDBClass TDBC2 = new TotalInputElite.TotalInDBClass();
-								TestSocketServer.SendMessage(TDBC2.GetThemeInitialize());
+								Server.SendMessage(TDBC2.GetThemeInitialize());
 								break;
 						}
 					}
@@ -813,7 +813,7 @@ namespace Com.Beltetro.RD.TotalInput
 			}
 		}
 
-		private void SendThemeEvent(Guid ItemID, ref SocketServer TestSocketServer)
+		private void SendThemeEvent(Guid ItemID, ref SocketServer Server)
 		{
 			TotalInputElite.TotalInDBClass TDBC = new TotalInputElite.TotalInDBClass();
 
@@ -904,7 +904,7 @@ namespace Com.Beltetro.RD.TotalInput
 					if (FunctionString.Length > 0)
 					{
 						TotalInputElite.TotalInDBClass TDBC2 = new TotalInputElite.TotalInDBClass();
-						TestSocketServer.SendMessage(TDBC2.GetThemeItems(new Guid(FunctionString)));
+						Server.SendMessage(TDBC2.GetThemeItems(new Guid(FunctionString)));
 					}
 				}
 			}

@@ -372,8 +372,8 @@ namespace Com.Beltetro.RD.TotalInput
 				{
 					
 					string XML_Temp_End = XML_END_TRANSMISSION + SendString.Length.ToString() + XML_END_TRANSMISSION_END;
-					byte[] abcdTemp = Encoding.UTF8.GetBytes(XML_Temp_End.ToCharArray());
-					socket.Send(abcdTemp);
+					byte[] SendByteArray = Encoding.UTF8.GetBytes(XML_Temp_End.ToCharArray());
+					socket.Send(SendByteArray);
 					SendPosition = 0;
 					IsSending = false;
 				}
