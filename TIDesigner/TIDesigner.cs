@@ -1133,7 +1133,7 @@ namespace Com.Beltetro.RD.TotalInput
 				// Parenting the new box to the working area keeps its Location relative to that
 				// area, which is what the 0..239 and 0..267 bounds are checked against.
 				this.CurrentBox.Parent = (PictureBox)sender;
-				Point NewPoint = new Point((int)this.CurrentX, (int)this.CurrentY);
+				Point NewPoint = new Point(this.CurrentX, this.CurrentY);
 				this.CurrentBox.Location = NewPoint;
 				this.CurrentBox.Width = 1;
 				this.CurrentBox.Height = 1;
@@ -1233,7 +1233,7 @@ namespace Com.Beltetro.RD.TotalInput
 				{
 					// The new location is the old one moved by the pointer's offset from the grab
 					// point, since e.X and e.Y are relative to the box itself.
-					Point NewPoint = new Point(((PictureBox)this.CurrentBox).Location.X + (e.X-this.CurrentX), ((PictureBox)this.CurrentBox).Location.Y + (e.Y-this.CurrentY));
+					Point NewPoint = new Point(this.CurrentBox.Location.X + (e.X-this.CurrentX), this.CurrentBox.Location.Y + (e.Y-this.CurrentY));
 					// Both corners must be inside the working area; the top-left check runs last,
 					// so LastDirection reflects the top-left when both fail.
 					if(IsInWorkingArea(NewPoint.X + this.CurrentBox.Width, NewPoint.Y + this.CurrentBox.Height) && IsInWorkingArea(NewPoint))
@@ -1659,7 +1659,7 @@ namespace Com.Beltetro.RD.TotalInput
 				// to remove.
 				while(this.pbWorkingArea.Controls.Count > 0)
 				{
-					((PictureBox)this.pbWorkingArea.Controls[0]).Dispose();
+					this.pbWorkingArea.Controls[0].Dispose();
 				}
 				if(cbItemType.Items.Count>0)
 				{
@@ -1720,7 +1720,7 @@ namespace Com.Beltetro.RD.TotalInput
 			{
 				while(this.pbWorkingArea.Controls.Count > 0)
 				{
-					((PictureBox)this.pbWorkingArea.Controls[0]).Dispose();
+					this.pbWorkingArea.Controls[0].Dispose();
 				}
 				if(ThemeID != Guid.Empty)
 				{
@@ -2111,7 +2111,7 @@ namespace Com.Beltetro.RD.TotalInput
 			{
 				while(this.pbWorkingArea.Controls.Count > 0)
 				{
-					((PictureBox)this.pbWorkingArea.Controls[0]).Dispose();
+					this.pbWorkingArea.Controls[0].Dispose();
 				}
 				DataTable WallpapersTable = DBWriteClass.GetSkins();
 				if(WallpapersTable.Rows.Count>0)
@@ -2207,7 +2207,7 @@ namespace Com.Beltetro.RD.TotalInput
 				this.clbWallpaper.ItemCheck -= new System.Windows.Forms.ItemCheckEventHandler(this.clbWallpaper_ItemCheck);
 				while(this.pbWorkingArea.Controls.Count > 0)
 				{
-					((PictureBox)this.pbWorkingArea.Controls[0]).Dispose();
+					this.pbWorkingArea.Controls[0].Dispose();
 				}
 				DataTable ThemesTable	= DBWriteClass.GetItemTypes();
 				DataTable WallpapersTable = DBWriteClass.GetSkins();
@@ -2215,14 +2215,14 @@ namespace Com.Beltetro.RD.TotalInput
 				this.clbThemes.Items.Clear();
 				foreach(DataRow DataRowItem in ThemesTable.Rows)
 				{
-					this.clbThemes.Items.Add(new ThemeInfo(DataRowItem as DataRow),(bool)DataRowItem[ROW_ACTIVE]);
+					this.clbThemes.Items.Add(new ThemeInfo(DataRowItem),(bool)DataRowItem[ROW_ACTIVE]);
 				}
 				// Clearing the selection leaves the working area empty until the user picks a
 				// theme or wallpaper.
 				this.clbThemes.SelectedIndex = -1;
 				foreach(DataRow DataRowItem in WallpapersTable.Rows)
 				{
-					this.clbWallpaper.Items.Add(new WallpaperInfo(DataRowItem as DataRow),(bool)DataRowItem[ROW_ACTIVE]);
+					this.clbWallpaper.Items.Add(new WallpaperInfo(DataRowItem),(bool)DataRowItem[ROW_ACTIVE]);
 				}
 				this.clbWallpaper.SelectedIndex = -1;
 				this.clbThemes.SelectedValueChanged += new System.EventHandler(this.clbThemes_SelectedValueChanged);
@@ -2254,7 +2254,7 @@ namespace Com.Beltetro.RD.TotalInput
 			{
 				while(this.pbWorkingArea.Controls.Count > 0)
 				{
-					((PictureBox)this.pbWorkingArea.Controls[0]).Dispose();
+					this.pbWorkingArea.Controls[0].Dispose();
 				}
 				this.pbWorkingArea.Image = ToBitmap(((WallpaperInfo)this.clbWallpaper.SelectedItem).WallpaperImage);
 			}catch(Exception ex)

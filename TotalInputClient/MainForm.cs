@@ -202,15 +202,15 @@ namespace Com.Beltetro.RD.TotalInput
 				ALTBMP=(System.Drawing.Bitmap)ResourceMan.GetObject("ALT");
 				CTRLBMP=(System.Drawing.Bitmap)ResourceMan.GetObject("CTRL");
 				
-				PanelMain.Image = (System.Drawing.Image)((System.Drawing.Bitmap)ResourceMan.GetObject("MainPanel"));
-				LeftButton.Image = (System.Drawing.Image)((System.Drawing.Bitmap)ResourceMan.GetObject("ButtonL"));
-				RightButton.Image = (System.Drawing.Image)((System.Drawing.Bitmap)ResourceMan.GetObject("ButtonR"));
-				ButtonUp.Image = (System.Drawing.Image)((System.Drawing.Bitmap)ResourceMan.GetObject("ButtonUp"));
-				ButtonDown.Image = (System.Drawing.Image)((System.Drawing.Bitmap)ResourceMan.GetObject("ButtonDown"));
-				Keyboard.Image = (System.Drawing.Image)((System.Drawing.Bitmap)ResourceMan.GetObject("KBDLow"));
-				CustomMenu.Image = (System.Drawing.Image)((System.Drawing.Bitmap)ResourceMan.GetObject("CustomMenu"));
-				pbLoading.Image = (System.Drawing.Image)((System.Drawing.Bitmap)ResourceMan.GetObject("Loading"));
-				TIMenu.Image = (System.Drawing.Image)((System.Drawing.Bitmap)ResourceMan.GetObject("TIMenu"));
+				PanelMain.Image = (System.Drawing.Bitmap)ResourceMan.GetObject("MainPanel");
+				LeftButton.Image = (System.Drawing.Bitmap)ResourceMan.GetObject("ButtonL");
+				RightButton.Image = (System.Drawing.Bitmap)ResourceMan.GetObject("ButtonR");
+				ButtonUp.Image = (System.Drawing.Bitmap)ResourceMan.GetObject("ButtonUp");
+				ButtonDown.Image = (System.Drawing.Bitmap)ResourceMan.GetObject("ButtonDown");
+				Keyboard.Image = (System.Drawing.Bitmap)ResourceMan.GetObject("KBDLow");
+				CustomMenu.Image = (System.Drawing.Bitmap)ResourceMan.GetObject("CustomMenu");
+				pbLoading.Image = (System.Drawing.Bitmap)ResourceMan.GetObject("Loading");
+				TIMenu.Image = (System.Drawing.Bitmap)ResourceMan.GetObject("TIMenu");
 				
 				// The buttons start on screen at y=239, so the first HideButtons call slides them
 				// away.
@@ -758,7 +758,7 @@ namespace Com.Beltetro.RD.TotalInput
 			try
 			{
 				ButtonsStatus=ButtonPressed.Right;
-				RightButton.Image = (System.Drawing.Image)((System.Drawing.Bitmap)ResourceMan.GetObject("ButtonR_Over"));
+				RightButton.Image = (System.Drawing.Bitmap)ResourceMan.GetObject("ButtonR_Over");
 				IntelectClass.Sound(SoundResource.MouseButtonClick);
 			}
 			catch(Exception ex)
@@ -772,7 +772,7 @@ namespace Com.Beltetro.RD.TotalInput
 			try
 			{
 				ButtonsStatus=ButtonPressed.None;
-				RightButton.Image = (System.Drawing.Image)((System.Drawing.Bitmap)ResourceMan.GetObject("ButtonR"));
+				RightButton.Image = (System.Drawing.Bitmap)ResourceMan.GetObject("ButtonR");
 			}
 			catch(Exception ex)
 			{
@@ -785,7 +785,7 @@ namespace Com.Beltetro.RD.TotalInput
 			try
 			{
 				ButtonsStatus=ButtonPressed.Left;
-				LeftButton.Image = (System.Drawing.Image)((System.Drawing.Bitmap)ResourceMan.GetObject("ButtonL_Over"));
+				LeftButton.Image = (System.Drawing.Bitmap)ResourceMan.GetObject("ButtonL_Over");
 				IntelectClass.Sound(SoundResource.MouseButtonClick);
 			}
 			catch(Exception ex)
@@ -799,7 +799,7 @@ namespace Com.Beltetro.RD.TotalInput
 			try
 			{
 				ButtonsStatus=ButtonPressed.None;
-				LeftButton.Image = (System.Drawing.Image)((System.Drawing.Bitmap)ResourceMan.GetObject("ButtonL"));
+				LeftButton.Image = (System.Drawing.Bitmap)ResourceMan.GetObject("ButtonL");
 			}
 			catch(Exception ex)
 			{
@@ -813,7 +813,7 @@ namespace Com.Beltetro.RD.TotalInput
 			{
 				this.ClickTimer.Enabled=true;
 				ButtonsStatus=ButtonPressed.ScrollUp;
-				ButtonUp.Image = (System.Drawing.Image)((System.Drawing.Bitmap)ResourceMan.GetObject("ButtonUp_Over"));
+				ButtonUp.Image = (System.Drawing.Bitmap)ResourceMan.GetObject("ButtonUp_Over");
 				ScrollUp();
 			}
 			catch(Exception ex)
@@ -857,7 +857,7 @@ namespace Com.Beltetro.RD.TotalInput
 				// Restores the delay before auto-repeat for the next press.
 				this.ClickTimer.Interval=1500;
 				ButtonsStatus=ButtonPressed.None;
-				ButtonUp.Image = (System.Drawing.Image)((System.Drawing.Bitmap)ResourceMan.GetObject("ButtonUp"));
+				ButtonUp.Image = (System.Drawing.Bitmap)ResourceMan.GetObject("ButtonUp");
 			}
 			catch(Exception ex)
 			{
@@ -871,7 +871,7 @@ namespace Com.Beltetro.RD.TotalInput
 			{
 				this.ClickTimer.Enabled=true;
 				ButtonsStatus=ButtonPressed.ScrollDown;
-				ButtonDown.Image = (System.Drawing.Image)((System.Drawing.Bitmap)ResourceMan.GetObject("ButtonDown_Over"));
+				ButtonDown.Image = (System.Drawing.Bitmap)ResourceMan.GetObject("ButtonDown_Over");
 				ScrollDown();
 			}
 			catch(Exception ex)
@@ -913,7 +913,7 @@ namespace Com.Beltetro.RD.TotalInput
 				this.ClickTimer.Enabled=false;
 				this.ClickTimer.Interval=1500;
 				ButtonsStatus=ButtonPressed.None;
-				ButtonDown.Image = (System.Drawing.Image)((System.Drawing.Bitmap)ResourceMan.GetObject("ButtonDown"));
+				ButtonDown.Image = (System.Drawing.Bitmap)ResourceMan.GetObject("ButtonDown");
 			}
 			catch(Exception ex)
 			{
@@ -953,11 +953,11 @@ namespace Com.Beltetro.RD.TotalInput
 					{
 						if (ZKeyboardObj.ResourceSufixSTR!="")
 						{
-							Keyboard.Image = (System.Drawing.Image)((System.Drawing.Bitmap)ResourceMan.GetObject("KBDHigh"));
+							Keyboard.Image = (System.Drawing.Bitmap)ResourceMan.GetObject("KBDHigh");
 						}
 						else
 						{
-							Keyboard.Image = (System.Drawing.Image)((System.Drawing.Bitmap)ResourceMan.GetObject("KBDLow"));
+							Keyboard.Image = (System.Drawing.Bitmap)ResourceMan.GetObject("KBDLow");
 						}
 					}
 					else
@@ -971,11 +971,11 @@ namespace Com.Beltetro.RD.TotalInput
 					{
 						if (ZKeyboardObj.ResourceSufixSTR!="")
 						{
-							Keyboard.Image = (System.Drawing.Image)((System.Drawing.Bitmap)ResourceMan.GetObject("KBDHigh"));
+							Keyboard.Image = (System.Drawing.Bitmap)ResourceMan.GetObject("KBDHigh");
 						}
 						else
 						{
-							Keyboard.Image = (System.Drawing.Image)((System.Drawing.Bitmap)ResourceMan.GetObject("KBDLow"));
+							Keyboard.Image = (System.Drawing.Bitmap)ResourceMan.GetObject("KBDLow");
 						}
 					}
 					else
@@ -1366,9 +1366,9 @@ namespace Com.Beltetro.RD.TotalInput
 			{
 				if (this.Controls[i] is PictureBox)
 				{
-					if (((PictureBox)(this.Controls[i])).Text!="")
+					if (this.Controls[i].Text!="")
 					{
-						((PictureBox)(this.Controls[i])).Dispose();
+						this.Controls[i].Dispose();
 					}
 					else
 					{
@@ -1773,7 +1773,7 @@ namespace Com.Beltetro.RD.TotalInput
 				{
 					if (this.Controls[i] is PictureBox)
 					{
-						if (((PictureBox)(this.Controls[i])).Text!="")
+						if (this.Controls[i].Text!="")
 						{
 							this.Controls[i].Visible=!this.Controls[i].Visible;
 						}

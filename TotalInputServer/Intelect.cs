@@ -746,11 +746,11 @@ namespace Com.Beltetro.RD.TotalInput
 									if (PV.Name == XML_CHARINT)
 										Key = (int)PV.ValueINT;
 									else if (PV.Name == XML_SHIFT)
-										Shift = (bool)PV.ValueBOOL;
+										Shift = PV.ValueBOOL;
 									else if (PV.Name == XML_ALT)
-										Alt = (bool)PV.ValueBOOL;
+										Alt = PV.ValueBOOL;
 									else if (PV.Name == XML_CONTROL)
-										Control = (bool)PV.ValueBOOL;
+										Control = PV.ValueBOOL;
 								}
 								SendVKey(Key, Shift, Alt, Control);
 								break;
@@ -768,11 +768,11 @@ namespace Com.Beltetro.RD.TotalInput
 									else if (PV.Name == XML_MOUSE_Y)
 										Y = (int)PV.ValueINT;
 									else if (PV.Name == XML_MOUSE_LEFT_BUTTON)
-										LeftButton = (bool)PV.ValueBOOL;
+										LeftButton = PV.ValueBOOL;
 									else if (PV.Name == XML_MOUSE_RIGHT_BUTTON)
-										RightButton = (bool)PV.ValueBOOL;
+										RightButton = PV.ValueBOOL;
 									else if (PV.Name == XML_MOUSE_SCROLL)
-										ScrollUP = (bool)PV.ValueBOOL;
+										ScrollUP = PV.ValueBOOL;
 								}
 								SendMouseEvent(X, Y, LeftButton, RightButton, ScrollUP);
 								break;
