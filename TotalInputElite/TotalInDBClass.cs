@@ -546,9 +546,6 @@ namespace Com.Beltetro.RD.TotalInputElite
             {
                 System.IO.MemoryStream istream = new System.IO.MemoryStream();
                 Picture.Save(istream, Picture.RawFormat.Equals(System.Drawing.Imaging.ImageFormat.MemoryBmp) ? System.Drawing.Imaging.ImageFormat.Png : Picture.RawFormat);
-                DataByte = new byte[istream.Length - 1];
-                // ToArray returns the stream's full content and replaces the array sized on the
-                // line before.
                 DataByte = istream.ToArray();
             }
             catch (Exception ex)

@@ -90,18 +90,15 @@ namespace Com.Beltetro.RD.TotalInputElite
 		{
 			try
 			{
-				DataRow[] dr=null;
-				DataTable dt = new DataTable(TB_ItemType);
-				dt = TotalIn.Tables[TB_ItemType].Clone();
-				DataRow drow = dt.NewRow();
+				DataTable dt = TotalIn.Tables[TB_ItemType].Clone();
 			
-				dr = TotalIn.Tables[TB_ItemType].Select("ItemTypeID='"+ItemTypeID.ToString()+"'");
+				DataRow[] dr = TotalIn.Tables[TB_ItemType].Select("ItemTypeID='"+ItemTypeID.ToString()+"'");
 				
 				// The rows are copied through ItemArray so that edits to the result never reach
 				// TotalIn.
 				foreach(DataRow _dr in dr)
 				{
-					drow = dt.NewRow();
+					DataRow drow = dt.NewRow();
 					drow.ItemArray = _dr.ItemArray;
 					dt.Rows.Add(drow);
 				}
@@ -137,16 +134,13 @@ namespace Com.Beltetro.RD.TotalInputElite
 		{
 			try
 			{
-				DataRow[] dr=null;
-				DataTable dt = new DataTable(TB_Items);
-				dt = TotalIn.Tables[TB_Items].Clone();
-				DataRow drow = dt.NewRow();
+				DataTable dt = TotalIn.Tables[TB_Items].Clone();
 
-				dr = TotalIn.Tables[TB_Items].Select("ItemID='"+ItemID.ToString()+"'");
+				DataRow[] dr = TotalIn.Tables[TB_Items].Select("ItemID='"+ItemID.ToString()+"'");
 				
 				foreach(DataRow _dr in dr)
 				{
-					drow = dt.NewRow();
+					DataRow drow = dt.NewRow();
 					drow.ItemArray = _dr.ItemArray;
 					dt.Rows.Add(drow);
 				}
@@ -170,8 +164,7 @@ namespace Com.Beltetro.RD.TotalInputElite
 		{
 			try
 			{
-				DataSet TotalInTheme =null;
-				TotalInTheme= TotalIn.Copy();
+				DataSet TotalInTheme = TotalIn.Copy();
 				// Works on a deep copy, so removing and editing tables below never touches the
 				// shared TotalIn data.
 				DataRow[] dr =TotalInTheme.Tables[TB_SKIN].Select("Active=1");
@@ -197,7 +190,6 @@ namespace Com.Beltetro.RD.TotalInputElite
                 TotalInTheme.Tables[TB_SKIN].AcceptChanges();
                 TotalInTheme.AcceptChanges();
 
-                dtTemp = TotalInTheme.Tables[TB_Items].Clone();
 				dr =TotalInTheme.Tables[TB_ItemType].Select("Active=0");
 				
 				foreach(DataRow ldr in dr)
@@ -229,15 +221,12 @@ namespace Com.Beltetro.RD.TotalInputElite
 		{
 			try
 			{
-				DataRow[] dr=null;
-				DataTable dt = new DataTable(TB_Items);
-				dt =TotalIn.Tables[TB_Items].Clone();
-				DataRow drow = dt.NewRow();
-				dr = TotalIn.Tables[TB_Items].Select("ItemTypeID='"+ItemTypeID.ToString()+"'");
+				DataTable dt = TotalIn.Tables[TB_Items].Clone();
+				DataRow[] dr = TotalIn.Tables[TB_Items].Select("ItemTypeID='"+ItemTypeID.ToString()+"'");
 				
 				foreach(DataRow _dr in dr)
 				{
-					drow = dt.NewRow();
+					DataRow drow = dt.NewRow();
 					drow.ItemArray = _dr.ItemArray;
 					dt.Rows.Add(drow);
 				}
@@ -267,15 +256,12 @@ namespace Com.Beltetro.RD.TotalInputElite
 		{
 			try
 			{
-				DataRow[] dr=null;
-				DataTable dt = new DataTable(TB_Items);
-				dt = TotalIn.Tables[TB_Items].Clone();
-				DataRow drow = dt.NewRow();
-				dr = TotalIn.Tables[TB_Items].Select("ItemTypeID='"+ItemTypeID.ToString()+"'");
+				DataTable dt = TotalIn.Tables[TB_Items].Clone();
+				DataRow[] dr = TotalIn.Tables[TB_Items].Select("ItemTypeID='"+ItemTypeID.ToString()+"'");
 				
 				foreach(DataRow _dr in dr)
 				{
-					drow = dt.NewRow();
+					DataRow drow = dt.NewRow();
 					drow.ItemArray = _dr.ItemArray;
 					dt.Rows.Add(drow);
 				}
@@ -311,16 +297,13 @@ namespace Com.Beltetro.RD.TotalInputElite
 		{
 			try
 			{
-				DataRow[] dr=null;
-				DataTable dt = new DataTable(TB_SKIN);
-				dt = TotalIn.Tables[TB_SKIN].Clone();
-				DataRow drow = dt.NewRow();
+				DataTable dt = TotalIn.Tables[TB_SKIN].Clone();
 
-				dr = TotalIn.Tables[TB_SKIN].Select("SkinID='"+SkinID.ToString()+"'");
+				DataRow[] dr = TotalIn.Tables[TB_SKIN].Select("SkinID='"+SkinID.ToString()+"'");
 				
 				foreach(DataRow _dr in dr)
 				{
-					drow = dt.NewRow();
+					DataRow drow = dt.NewRow();
 					drow.ItemArray = _dr.ItemArray;
 					dt.Rows.Add(drow);
 				}
@@ -389,9 +372,8 @@ namespace Com.Beltetro.RD.TotalInputElite
         {
             try
             {
-                DataSet TotalInCurrent = null;
                 // All edits below go to this copy; TotalIn stays unchanged.
-                TotalInCurrent = TotalIn.Copy();
+                DataSet TotalInCurrent = TotalIn.Copy();
                 DataRow[] dr = TotalInCurrent.Tables[TB_SKIN].Select("Active=1");
                 DataTable dtTemp = TotalInCurrent.Tables[TB_SKIN].Clone();
 
@@ -470,8 +452,7 @@ namespace Com.Beltetro.RD.TotalInputElite
 		{
 			try
 			{
-				DataSet TotalInTheme =null;
-				TotalInTheme= TotalIn.Copy();
+				DataSet TotalInTheme = TotalIn.Copy();
 				DataRow[] dr =TotalInTheme.Tables[TB_SKIN].Select("SkinID='"+ SkinID.ToString()+"'");
 				DataTable dtTemp = TotalInTheme.Tables[TB_SKIN].Clone();
 
@@ -554,8 +535,7 @@ namespace Com.Beltetro.RD.TotalInputElite
 		{
 			try
 			{
-				DataSet TotalInTheme =null;
-				TotalInTheme= TotalIn.Copy();
+				DataSet TotalInTheme = TotalIn.Copy();
                 
 				DataTable dtTemp = TotalInTheme.Tables[TB_Items].Clone();
                 
@@ -621,10 +601,9 @@ namespace Com.Beltetro.RD.TotalInputElite
 				 DataRow[] dr = TotalIn.Tables[TB_Items].Select("ItemTypeID ='"+ ItemTypeID+"'");
 				if(dr.Length>0)
 				{
-					DataRow drow = dtTemp.NewRow();
 					foreach(DataRow _dr in dr)
 					{
-						drow = dtTemp.NewRow();
+						DataRow drow = dtTemp.NewRow();
 						drow.ItemArray = _dr.ItemArray;
 						dtTemp.Rows.Add(drow);
 					}
