@@ -1774,8 +1774,7 @@ namespace Com.Beltetro.RD.TotalInput
 				// Returns null when the bytes are not a readable image; callers assign the result
 				// directly, leaving the picture empty.
 				MemoryStream ByteStream = new MemoryStream(PictureData);
-				Bitmap PictureBitmap = new Bitmap(ByteStream);
-				return(PictureBitmap);
+				return new Bitmap(ByteStream);
 			}
 			catch (Exception ex)
 			{

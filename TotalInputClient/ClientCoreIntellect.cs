@@ -132,8 +132,7 @@ namespace Com.Beltetro.RD.TotalInput
         {
             try
             {
-                MemoryStream TmpStream=null;
-                TmpStream = new MemoryStream(128);
+                MemoryStream TmpStream = new MemoryStream(128);
                 XmlTextWriter XmlWriter = new XmlTextWriter(TmpStream,null);
                 try
                 {
@@ -210,8 +209,7 @@ namespace Com.Beltetro.RD.TotalInput
         {
             try
             {
-                MemoryStream TmpStream=null;
-                TmpStream = new MemoryStream();
+                MemoryStream TmpStream = new MemoryStream();
                 XmlTextWriter XmlWriter = new XmlTextWriter(TmpStream,null);
                 try
                 {
@@ -237,8 +235,7 @@ namespace Com.Beltetro.RD.TotalInput
             {
                 // An empty array, not null, signals failure here. The other wrappers return null
                 // instead.
-                byte[] ReturnArray =  new byte[0];
-                return ReturnArray;
+                return new byte[0];
             }
         }
         /// <summary>
@@ -250,8 +247,7 @@ namespace Com.Beltetro.RD.TotalInput
         {
             try
             {
-                MemoryStream TmpStream=null;
-                TmpStream = new MemoryStream();
+                MemoryStream TmpStream = new MemoryStream();
                 XmlTextWriter XmlWriter = new XmlTextWriter(TmpStream,null);
                 try
                 {
@@ -305,8 +301,7 @@ namespace Com.Beltetro.RD.TotalInput
         {
             try
             {
-                MemoryStream TmpStream=null;
-                TmpStream = new MemoryStream();
+                MemoryStream TmpStream = new MemoryStream();
                 XmlTextWriter XmlWriter = new XmlTextWriter(TmpStream,null);
                 try
                 {
@@ -358,8 +353,7 @@ namespace Com.Beltetro.RD.TotalInput
         {
             try
             {
-                MemoryStream TmpStream=null;
-                TmpStream = new MemoryStream(128);
+                MemoryStream TmpStream = new MemoryStream(128);
                 XmlTextWriter XmlWriter = new XmlTextWriter(TmpStream,null);
                 try
                 {
@@ -424,10 +418,8 @@ namespace Com.Beltetro.RD.TotalInput
 
             try
             {
-                TmpStream = null;
                 TmpStream = new MemoryStream(128);
                 XmlWriter = new XmlTextWriter(TmpStream,null);
-                ParsedData XMLData = new ParsedData(Data);
                 string MsgString ="";
                 //Check to see data type
                 switch (Data)
@@ -458,8 +450,7 @@ namespace Com.Beltetro.RD.TotalInput
                     XmlWriter.Flush();
                     if (TmpStream!=null)
                     {
-                        byte[] bytes = TmpStream.ToArray();
-                        return bytes;
+                        return TmpStream.ToArray();
                     }
                     else
                     {

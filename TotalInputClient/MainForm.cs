@@ -412,8 +412,7 @@ namespace Com.Beltetro.RD.TotalInput
 						this.MySocket.OnReceivedEvent -= new SocketClientPDA.ServerSReceivedEvent(OnReceive);
 						this.MySocket=null;
 						
-						Exception myException=new Exception("Server is Unreachable.\r\nPlease make sure that server application is running and check settings of the Server Name and Port Number in 'Options' section");
-						ErrorHandler(myException);
+						ErrorHandler(new Exception("Server is Unreachable.\r\nPlease make sure that server application is running and check settings of the Server Name and Port Number in 'Options' section"));
 						ConnectDisConnect.Enabled=true;
 					}
 					else
@@ -1721,8 +1720,7 @@ namespace Com.Beltetro.RD.TotalInput
 			try
 			{
 				MemoryStream ms = new MemoryStream(PictureData);
-				Bitmap bitmap = new Bitmap(ms);
-				return bitmap;
+				return new Bitmap(ms);
 			}
 			catch
 			{

@@ -140,8 +140,7 @@ namespace Com.Beltetro.RD.TotalInput
                                 (ReceivedInString.StartsWith(XML_BUFFER_SIZE))||
                                 (ReceivedInString.StartsWith(XML_RESEND_COMMAND)))
                             {
-                                TcpSreamSession.XMLType EncodinXMLType = ParseXML(ReceivedInString);
-                                if (EncodinXMLType == XMLType.EndTrannsmission)
+                                if (ParseXML(ReceivedInString) == XMLType.EndTrannsmission)
                                 {
                                     // LastReceivedLength is the sender's byte count, so it is
                                     // compared with the byte count of the gathered text: "é" is
@@ -334,7 +333,7 @@ namespace Com.Beltetro.RD.TotalInput
                         socket.Send(SendString, SendPosition, SendString.Length , 0);
                     }
                     else
-                        socket.Send(SendString, SendPosition, SendString.Length - SendPosition, 0); ;
+                        socket.Send(SendString, SendPosition, SendString.Length - SendPosition, 0);
                         
                     SendPosition = SendPosition + CurrentBufferSize;
                 }
@@ -343,7 +342,7 @@ namespace Com.Beltetro.RD.TotalInput
                     // This is the total byte length of the message, and the receiver compares it
                     // against what it has gathered.
                     String SendString = XML_END_TRANSMISSION + this.SendString.Length.ToString() + XML_END_TRANSMISSION_END;
-                    Byte[] SendByteArray = UTF8Encoding.UTF8.GetBytes(SendString.ToCharArray()); ;
+                    Byte[] SendByteArray = UTF8Encoding.UTF8.GetBytes(SendString.ToCharArray());
                     //Send End Transmistion/This indicates the end of the data stream    
                     socket.Send(SendByteArray);
                     SendPosition = 0;
@@ -383,7 +382,7 @@ namespace Com.Beltetro.RD.TotalInput
                 {
                     IsSending = true;
                     String SendingString = XML_SENDFAST + UTF8Encoding.UTF8.GetString(MessageText, 0, MessageText.Length);
-                    Byte[] SendByteArray = UTF8Encoding.UTF8.GetBytes(SendingString.ToCharArray()); ;
+                    Byte[] SendByteArray = UTF8Encoding.UTF8.GetBytes(SendingString.ToCharArray());
                     socket.Send(SendByteArray, 0, SendByteArray.Length, 0);
                     IsSending = false;
                 }

@@ -67,11 +67,9 @@ namespace Com.Beltetro.RD.TotalInput
 
 		public byte[] GetWindowsBytesList()
 		{
-			System.IO.MemoryStream Stream = null;
-
 			// Create the memory stream to which
 			// the XML output is written.
-			Stream = new System.IO.MemoryStream(128);
+			System.IO.MemoryStream Stream = new System.IO.MemoryStream(128);
 
 			// Create the writer.
 			XmlTextWriter writer = new XmlTextWriter(Stream, null);
@@ -131,11 +129,9 @@ namespace Com.Beltetro.RD.TotalInput
 
 		public byte[] KeyXMLWraper(KeyEventArgs ex)
 		{
-			System.IO.MemoryStream Stream = null;
-
 			// Create the memory stream to which
 			// the XML output is written.
-			Stream = new System.IO.MemoryStream(128);
+			System.IO.MemoryStream Stream = new System.IO.MemoryStream(128);
 
 			// Create the writer.
 			XmlTextWriter writer = new XmlTextWriter(Stream, null);
