@@ -103,7 +103,7 @@ namespace Com.Beltetro.RD.TotalInput
         {
             try
             {
-                this.socket.BeginReceive(ReceiveBuffer, 0, ReceiveBuffer.Length, 0, new AsyncCallback(OnMessageIn), socket);
+                this.socket.BeginReceive(ReceiveBuffer, 0, ReceiveBuffer.Length, SocketFlags.None, new AsyncCallback(OnMessageIn), socket);
             }
             catch
             {
@@ -326,14 +326,14 @@ namespace Com.Beltetro.RD.TotalInput
                     // are sent as 512, 512 and 176 bytes, then the end marker carries 1200.
                     if ((SendString.Length - SendPosition) >= CurrentBufferSize)
                     {
-                        socket.Send(SendString, SendPosition, CurrentBufferSize, 0);
+                        socket.Send(SendString, SendPosition, CurrentBufferSize, SocketFlags.None);
                     }
                     else if (SendPosition == 0)
                     {
-                        socket.Send(SendString, SendPosition, SendString.Length , 0);
+                        socket.Send(SendString, SendPosition, SendString.Length , SocketFlags.None);
                     }
                     else
-                        socket.Send(SendString, SendPosition, SendString.Length - SendPosition, 0);
+                        socket.Send(SendString, SendPosition, SendString.Length - SendPosition, SocketFlags.None);
                         
                     SendPosition = SendPosition + CurrentBufferSize;
                 }
@@ -364,7 +364,7 @@ namespace Com.Beltetro.RD.TotalInput
         {
             try
             {
-                socket.Send(MessageText, 0, MessageText.Length, 0);
+                socket.Send(MessageText, 0, MessageText.Length, SocketFlags.None);
             }
             catch
             {
@@ -383,7 +383,7 @@ namespace Com.Beltetro.RD.TotalInput
                     IsSending = true;
                     String SendingString = XML_SENDFAST + UTF8Encoding.UTF8.GetString(MessageText, 0, MessageText.Length);
                     Byte[] SendByteArray = UTF8Encoding.UTF8.GetBytes(SendingString.ToCharArray());
-                    socket.Send(SendByteArray, 0, SendByteArray.Length, 0);
+                    socket.Send(SendByteArray, 0, SendByteArray.Length, SocketFlags.None);
                     IsSending = false;
                 }
             }

@@ -848,14 +848,14 @@ namespace Com.Beltetro.RD.TotalInput
 						{
 							switch (VKey)
 							{
-								case 17:
-									Key = 162; //CONTROL
+								case (int)Keys.ControlKey:
+									Key = (int)Keys.LControlKey;
 									break;
-								case 18:
-									Key = 164; //ALT
+								case (int)Keys.Menu:
+									Key = (int)Keys.LMenu;
                                     break;
-								case 16:
-									Key = 160; //SHIFT
+								case (int)Keys.ShiftKey:
+									Key = (int)Keys.LShiftKey;
 									break;
 								default:
 									Key = VKey;
@@ -867,7 +867,7 @@ namespace Com.Beltetro.RD.TotalInput
 							{
 								case FunctionalKey.Caps_Lock:
 									CapsLock = !CapsLock;
-									SendVKey(20, false, false, false);
+									SendVKey((int)Keys.CapsLock, false, false, false);
 									break;
 								case FunctionalKey.Control:
 									Control = true;
@@ -890,7 +890,7 @@ namespace Com.Beltetro.RD.TotalInput
 					if (CapsLock)
 					{
 						CapsLock = false;
-						SendVKey(20, false, false, false);
+						SendVKey((int)Keys.CapsLock, false, false, false);
 					}
 				}
 				else if (new Guid(Items.Rows[0][ROW_FUNCTIONTYPE].ToString()) == new Guid(FUNCTIONTYPE_TEMPLATE))

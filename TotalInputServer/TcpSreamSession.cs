@@ -145,7 +145,7 @@ namespace Com.Beltetro.RD.TotalInput
 		{
 			try
 			{
-				socket.BeginReceive(ReceiveBuffer, 0, ReceiveBuffer.Length, 0, new AsyncCallback(OnMessageIn), socket);
+				socket.BeginReceive(ReceiveBuffer, 0, ReceiveBuffer.Length, SocketFlags.None, new AsyncCallback(OnMessageIn), socket);
 			}
 			catch
 			{
